@@ -1,0 +1,231 @@
+// The host's part of Unity's editor: builds the game's main scene in code (the objects that the
+// scripts look up or hold in their fields) and registers the prefabs that the code loads by name.
+// Art is blank: objects carry only the components and values that the code dereferences.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class Scene
+{
+    static List<GameObject> roots;
+
+    /// <summary>
+    /// Builds the main scene with every root inactive, so that fields are set before Awake as in
+    /// Unity, then switches the roots on.
+    /// </summary>
+    public static void Build()
+    {
+        roots = new List<GameObject>();
+        RegisterPrefabs();
+
+        GameObject persistent = Root("Persistent");
+        Persistent p = persistent.AddComponent<Persistent>();
+        p.fakePlane = Make("fakePlane", persistent.transform);
+        p.fakePlane2 = Make("fakePlane2", persistent.transform);
+        p.sourceFire = Make("sourceFire", persistent.transform);
+        p.sourceFire.SetActive(false);
+        p.mat_notslippy = new PhysicMaterial();
+        persistent.AddComponent<LevelManager>();
+        persistent.AddComponent<FrameTicker>();
+        persistent.AddComponent<PoolManager>();
+        persistent.AddComponent<FontManager>();
+
+        GameObject sound = Root("SoundHandler");
+        sound.AddComponent<AudioSource>();
+        SoundHandler sh = sound.AddComponent<SoundHandler>();
+        foreach (System.Reflection.FieldInfo f in typeof(SoundHandler).GetFields())
+            if (f.FieldType == typeof(AudioClip)) f.SetValue(sh, new AudioClip { name = f.Name });
+
+        Root("Instructor").AddComponent<Instructor>();
+
+        GameObject cam = Root("CAM_Main");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        CameraFollow2D follow = cam.AddComponent<CameraFollow2D>();
+        follow.camPosFixed = Make("camPosFixed", null).transform;
+        follow.camPosFixed.tag = "Motorcycle";
+        follow.camLookTarget = Make("camLookTarget", null).transform;
+        follow.camPosTarget = Make("camPosTarget", null).transform;
+        follow.windEmitter = Make("windEmitter", cam.transform);
+        follow.m_particleAnimator = follow.windEmitter.AddComponent<ParticleAnimator>();
+        follow.m_particleEmitter = follow.windEmitter.AddComponent<ParticleEmitter>();
+        follow.m_particleRenderer = follow.windEmitter.AddComponent<ParticleRenderer>();
+        follow.rainEmitter = Make("rainEmitter", cam.transform);
+        follow.screenieComponents = new Behaviour[0];
+        follow.behaviours = new Behaviour[0];
+
+        BuildHud();
+        BuildControls();
+        BuildMenus();
+
+        foreach (GameObject r in roots) r.SetActive(true);
+    }
+
+    static GameObject Root(string name)
+    {
+        GameObject go = new GameObject(name);
+        go.SetActive(false);
+        roots.Add(go);
+        return go;
+    }
+    static GameObject Make(string name, Transform parent)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        return go;
+    }
+    static MooSubText Text(string name, Transform parent, string text = "")
+    {
+        GameObject go = Make(name, parent);
+        go.AddComponent<UILabel>().text = text;
+        MooSubText t = go.AddComponent<MooSubText>();
+        t.ngMesh = go.GetComponent<UILabel>();
+        return t;
+    }
+    /// <summary>A button that sends its string to the screen above it when tapped.</summary>
+    static MooButton Button(string str, Transform parent)
+    {
+        GameObject go = Make("btn_" + str, parent);
+        go.AddComponent<BoxCollider>();
+        MooButton b = go.AddComponent<MooButton>();
+        b.myString = str;
+        return b;
+    }
+    static MooClick Click(string name, Transform parent)
+    {
+        GameObject go = Make(name, parent);
+        go.AddComponent<BoxCollider>();
+        return go.AddComponent<MooClick>();
+    }
+    static T Menu<T>(Transform manager, string name, params string[] buttons) where T : MooMenu
+    {
+        GameObject go = Make(name, manager);
+        T m = go.AddComponent<T>();
+        foreach (string b in buttons) Button(b, go.transform);
+        return m;
+    }
+
+    static void BuildHud()
+    {
+        GameObject hud = Root("MooHud");
+        MooHud h = hud.AddComponent<MooHud>();
+        h.topText = Text("topText", hud.transform);
+        h.fuel_quad = Make("fuel_quad", hud.transform);
+        h.velo_quad = Make("velo_quad", hud.transform);
+        h.altimeter_quad = Make("altimeter_quad", hud.transform);
+        h.radar_quad = Make("radar_quad", hud.transform);
+        MeshRadar radar = h.radar_quad.AddComponent<MeshRadar>();
+        radar.needleBit = Make("needleBit", h.radar_quad.transform);
+        radar.otherNeedleBit = Make("otherNeedleBit", h.radar_quad.transform);
+        radar.planeOverlay = Make("planeOverlay", h.radar_quad.transform);
+        radar.subRotate = Make("subRotate", h.radar_quad.transform);
+        radar.counterRotate = Make("counterRotate", radar.subRotate.transform);
+        radar.blipPanel = Make("blipPanel", radar.subRotate.transform);
+        radar.mat_yellow = new Material(); radar.mat_green = new Material(); radar.mat_white = new Material();
+        radar.mat_red = new Material(); radar.mat_grey = new Material(); radar.prerenderedMaterial = new Material();
+        radar.prerenderedTexture = Make("prerendered", h.radar_quad.transform).AddComponent<UITexture>();
+    }
+
+    static void BuildControls()
+    {
+        GameObject controls = Root("ControlHandler");
+        ControlHandler c = controls.AddComponent<ControlHandler>();
+        Transform t = controls.transform;
+        foreach (System.Reflection.FieldInfo f in typeof(ControlHandler).GetFields())
+        {
+            if (f.IsStatic) continue;
+            if (f.FieldType == typeof(MooClick)) f.SetValue(c, Click(f.Name, t));
+            else if (f.FieldType == typeof(GUITexture)) f.SetValue(c, Make(f.Name, t).AddComponent<GUITexture>());
+            else if (f.FieldType == typeof(UIJoystick))
+            {
+                GameObject go = Make(f.Name, t);
+                go.AddComponent<UISprite>();
+                f.SetValue(c, go.AddComponent<UIJoystick>());
+            }
+        }
+        c.btnExit = Button("global_exit", t);
+        c.btnOtherOver = Make("btnOtherOver", t);
+        c.controlDialogue = Make("controlDialogue", t);
+        c.camText = Text("camText", t);
+        c.shakeStick = Make("shakeStick", t).AddComponent<MooJoystick>();
+    }
+
+    static void BuildMenus()
+    {
+        GameObject manager = Root("MooManager");
+        manager.AddComponent<MooManager>();
+        Transform m = manager.transform;
+        Menu<Moo_Intro>(m, "moo_intro", "play", "jeep", "tutorial", "options", "shop", "moregames");
+        Moo_Brief brief = Menu<Moo_Brief>(m, "moo_brief");
+        brief.buttonHolder = Make("buttonHolder", brief.transform);
+        Button("play", brief.buttonHolder.transform);
+        brief.backButton = Button("back", brief.buttonHolder.transform).gameObject;
+        brief.gameObject.AddComponent<BriefReader>();
+        Text("title", brief.transform);
+        Text("body", brief.transform);
+        Menu<Moo_LoadingScreen>(m, "moo_loading");
+
+        Moo_LevelSelectSimple select = Menu<Moo_LevelSelectSimple>(m, "moo_levelselectsimple",
+            "back", "debug", "reset", "noarrows", "jeep", "sandbox", "freeplay", "goright", "goleft");
+        select.midThing = Make("midThing", select.transform);
+        for (int i = 1; i <= 20; i++)
+        {
+            GameObject go = Make("level" + i, select.midThing.transform);
+            go.AddComponent<BoxCollider>();
+            MooLevelButton b = go.AddComponent<MooLevelButton>();
+            b.myID = i;
+            b.myString = "level" + i;
+            b.text_title = Text("title", go.transform, i.ToString());
+            b.text_locked = Text("locked", go.transform);
+            b.sub_enabled = Make("enabled", go.transform);
+            b.sub_disabled = Make("disabled", go.transform);
+            b.sub_star = Make("star", go.transform);
+        }
+
+        Menu<Moo_LevelPassed>(m, "moo_levelpassed", "nextlevel", "shop");
+        Menu<Moo_LevelPassed_Last>(m, "moo_levelpassed_last");
+        Menu<Moo_LevelFailed>(m, "moo_levelfailed", "retry", "shop");
+        Moo_MessageBox box = Menu<Moo_MessageBox>(m, "moo_messagebox");
+        box.btn_yes = Button("yes", box.transform);
+        box.btn_no = Button("no", box.transform);
+        box.btn_ok = Button("ok", box.transform);
+        Menu<Moo_RateScreen>(m, "moo_ratescreen", "yes", "no");
+        GameObject tilt = Menu<Moo_TiltSelect>(m, "moo_tiltselect", "tilt", "touch").gameObject;
+        GameObject language = Make("language", tilt.transform);
+        language.AddComponent<UIPopupList>();
+        language.AddComponent<LanguageSelection>();
+
+        Moo_VSelect vselect = Menu<Moo_VSelect>(m, "moo_vselect", "next", "prev", "back", "shop");
+        vselect.btn_play = Button("play", vselect.transform).gameObject;
+        Menu<Moo_WorldSelect>(m, "moo_worldselect", "back", "one", "two", "hi", "three");
+        Menu<MooMenu>(m, "moo_shop", "back");
+        Menu<Moo_BackScreen>(m, Persistent.BACK_SCREEN_NAME, "yes", "no");
+        foreach (Transform screen in m) Wire(screen.GetComponent<MooMenu>());
+    }
+
+    /// <summary>Gives each object, text or transform field of a screen that is still empty a blank child of that name.</summary>
+    static void Wire(Component c)
+    {
+        foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
+        {
+            if (f.IsStatic || f.DeclaringType == typeof(MooMenu) || f.GetValue(c) as UnityEngine.Object) continue;
+            if (f.FieldType == typeof(GameObject)) f.SetValue(c, Make(f.Name, c.transform));
+            else if (f.FieldType == typeof(Transform)) f.SetValue(c, Make(f.Name, c.transform).transform);
+            else if (f.FieldType == typeof(MooSubText)) f.SetValue(c, Text(f.Name, c.transform));
+        }
+    }
+
+    /// <summary>The prefabs that the code loads with Resources.Load, as the jobs need them.</summary>
+    static void RegisterPrefabs()
+    {
+        Prefab("radarsphere", go => { go.AddComponent<UISprite>(); go.AddComponent<MeshRenderer>(); });
+        Prefab("sparkle_star", go => go.AddComponent<MeshRenderer>());
+        Prefab("planehoop", go => go.AddComponent<MeshRenderer>());
+        foreach (string puff in new[] { "puff_wide", "puff_cone", "puff_sphere" })
+            Prefab(puff, go => go.AddComponent<Puff>().subObjectRenderer = go.AddComponent<MeshRenderer>());
+    }
+    static void Prefab(string name, Action<GameObject> build)
+    {
+        Resources.Register(name, Engine.BuildAsset(name, build));
+    }
+}
