@@ -31,6 +31,7 @@ public static class Host
     /// <summary>Sets up the engine, builds the scene and runs the first frames.</summary>
     public static void Start()
     {
+        ResetStatics();
         Engine.Reset();
         Engine.frameLength = 0.02f;
         log.Clear();
@@ -43,6 +44,28 @@ public static class Host
         };
         Scene.Build();
         Frames(10);
+    }
+
+    static Dictionary<System.Reflection.FieldInfo, object> statics;
+    /// <summary>A new start of the app: the game's static fields go back to their first values.</summary>
+    static void ResetStatics()
+    {
+        if (statics == null)
+        {
+            statics = new Dictionary<System.Reflection.FieldInfo, object>();
+            foreach (Type t in typeof(Persistent).Assembly.GetTypes().Concat(typeof(UILabel).Assembly.GetTypes()))
+                if (!t.ContainsGenericParameters && t.Namespace != "UnityEngine")
+                    foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                        if (!f.IsLiteral && !f.IsInitOnly) statics[f] = Copy(f.GetValue(null));
+        }
+        foreach (KeyValuePair<System.Reflection.FieldInfo, object> kv in statics) kv.Key.SetValue(null, Copy(kv.Value));
+    }
+    static object Copy(object v)
+    {
+        if (v is Array a) return a.Clone();
+        if (v is System.Collections.IEnumerable e && v.GetType().IsGenericType && !(v is string))
+            return Activator.CreateInstance(v.GetType(), e);
+        return v;
     }
 
     public static void Frames(int n)
@@ -90,9 +113,19 @@ public static class Host
                     Frames(w[1].EndsWith("s") ? (int)(float.Parse(w[1].TrimEnd('s')) / Engine.frameLength) : int.Parse(w[1]));
                     return "";
                 case "screen": return Screen();
+                case "open":
+                    MooManager.show(w[1]);
+                    Frames(10);
+                    return Screen();
+                case "pick":
+                    UIPopupList list = UnityEngine.Object.FindObjectsOfType<UIPopupList>().FirstOrDefault(p => p.items.Contains(w[1]));
+                    if (list == null) return "no list with '" + w[1] + "' on the screen";
+                    list.value = w[1];
+                    Frames(10);
+                    return Screen();
                 case "quit": quit = true; return "";
                 case "help":
-                    return "tap BUTTON | key KEY | hold KEY | release KEY | axis NAME VALUE | tilt X Y | wait N | wait Ns | screen | quit";
+                    return "tap BUTTON | key KEY | hold KEY | release KEY | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | quit";
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -105,7 +138,10 @@ public static class Host
     /// <summary>Taps the visible button with this string, as NGUI's UICamera would: press, release, click.</summary>
     public static bool Tap(string str)
     {
-        MooButton button = UnityEngine.Object.FindObjectsOfType<MooButton>().FirstOrDefault(b => b.myString == str);
+        // The open screen's buttons first, as they lie on top.
+        MooMenu menu = MooManager.self.currentMenu;
+        MooButton[] onTop = menu == null ? new MooButton[0] : menu.GetComponentsInChildren<MooButton>();
+        MooButton button = onTop.Concat(UnityEngine.Object.FindObjectsOfType<MooButton>()).FirstOrDefault(b => b.myString == str);
         if (button == null) return false;
         button.gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         button.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
@@ -122,23 +158,37 @@ public static class Host
         s.AppendLine("screen: " + (menu == null ? "(none)" : menu.name + " [" + menu.state + "]"));
         if (menu != null)
         {
-            foreach (UILabel l in menu.GetComponentsInChildren<UILabel>())
-                if (l.text != "") s.AppendLine("  " + l.name + ": " + l.text);
+            // A label straight under the screen on a line of its own; a button's labels on its line.
+            foreach (var g in menu.GetComponentsInChildren<UILabel>().Where(l => Plain(l.text) != "")
+                .GroupBy(l => l.transform.parent == menu.transform ? l.transform : l.transform.parent))
+                s.AppendLine("  " + g.Key.name + ": " + string.Join(" ", g.Select(l => Plain(l.text))));
+            foreach (UIPopupList l in menu.GetComponentsInChildren<UIPopupList>())
+                s.AppendLine("  " + l.name + ": " + string.Join(" | ", l.items) + " = " + l.value);
             s.AppendLine("  buttons: " + string.Join(" ", menu.GetComponentsInChildren<MooButton>().Select(b => b.myString)));
         }
         if (Persistent.self != null && Persistent.self.fakePlane.activeInHierarchy) s.AppendLine("backdrop: planes shown");
         if (MooHud.self != null && MooHud.self.topText.gameObject.activeInHierarchy && MooHud.self.topText.text != "")
-            s.AppendLine("hud: " + MooHud.self.topText.text);
-        if (Persistent.toastText != "") s.AppendLine("toast: " + Persistent.toastText);
-        if (Instructor.currentText != "") s.AppendLine("instructor: " + Instructor.currentText);
+            s.AppendLine("hud: " + Plain(MooHud.self.topText.text));
+        if (Persistent.toastText != "") s.AppendLine("toast: " + Plain(Persistent.toastText));
+        if (Instructor.currentText != "") s.AppendLine("instructor: " + Plain(Instructor.currentText));
         if (Motorcycle_Controller.self != null)
         {
             Transform p = Motorcycle_Controller.self.transform;
             s.AppendLine(string.Format("plane: at {0}, altitude {1:0.0}, speed {2:0.0}", p.position, p.position.y,
                 Motorcycle_Controller.self.body == null ? 0 : Motorcycle_Controller.self.body.velocity.magnitude));
         }
-        foreach (string l in log) s.AppendLine("log: " + l);
+        for (int i = 0, n; i < log.Count; i += n)
+        {
+            for (n = 1; i + n < log.Count && log[i + n] == log[i]; n++) { }
+            s.AppendLine("log: " + log[i] + (n > 1 ? " (x" + n + ")" : ""));
+        }
         log.Clear();
         return s.ToString().TrimEnd();
+    }
+
+    /// <summary>A text without NGUI's colour tags, as a reader sees it.</summary>
+    static string Plain(string text)
+    {
+        return System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
     }
 }

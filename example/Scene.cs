@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Scene
+public static partial class Scene
 {
     static List<GameObject> roots;
 
@@ -53,6 +53,9 @@ public static class Scene
         follow.rainEmitter = Make("rainEmitter", cam.transform);
         follow.screenieComponents = new Behaviour[0];
         follow.behaviours = new Behaviour[0];
+
+        GameObject minimap = Root("MinimapCamera");
+        minimap.AddComponent<MinimapCamera>().SelfCamera = minimap.AddComponent<Camera>();
 
         BuildHud();
         BuildControls();
@@ -168,21 +171,24 @@ public static class Scene
         Moo_LevelSelectSimple select = Menu<Moo_LevelSelectSimple>(m, "moo_levelselectsimple",
             "back", "debug", "reset", "noarrows", "jeep", "sandbox", "freeplay", "goright", "goleft");
         select.midThing = Make("midThing", select.transform);
-        for (int i = 1; i <= 20; i++)
+        for (int i = 0; i < 20; i++)
         {
-            GameObject go = Make("level" + i, select.midThing.transform);
+            // Shown one-based, as the button's own title is: level1 is myID 0.
+            GameObject go = Make("level" + (i + 1), select.midThing.transform);
             go.AddComponent<BoxCollider>();
             MooLevelButton b = go.AddComponent<MooLevelButton>();
             b.myID = i;
-            b.myString = "level" + i;
-            b.text_title = Text("title", go.transform, i.ToString());
+            b.myString = go.name;
+            b.text_title = Text("title", go.transform);
             b.text_locked = Text("locked", go.transform);
             b.sub_enabled = Make("enabled", go.transform);
             b.sub_disabled = Make("disabled", go.transform);
             b.sub_star = Make("star", go.transform);
         }
 
-        Menu<Moo_LevelPassed>(m, "moo_levelpassed", "nextlevel", "shop");
+        Moo_LevelPassed passed = Menu<Moo_LevelPassed>(m, "moo_levelpassed", "nextlevel", "shop");
+        passed.shouldCheckNotify = true;
+        Make("banner", passed.transform).AddComponent<MooNotifyTweenIn>().delayFrames = 3;
         Menu<Moo_LevelPassed_Last>(m, "moo_levelpassed_last");
         Menu<Moo_LevelFailed>(m, "moo_levelfailed", "retry", "shop");
         Moo_MessageBox box = Menu<Moo_MessageBox>(m, "moo_messagebox");
@@ -197,8 +203,16 @@ public static class Scene
 
         Moo_VSelect vselect = Menu<Moo_VSelect>(m, "moo_vselect", "next", "prev", "back", "shop");
         vselect.btn_play = Button("play", vselect.transform).gameObject;
+        vselect.hangar = Make("hangar", vselect.transform);
+        GameObject display = Make("displayPlane", vselect.hangar.transform);
+        display.SetActive(false);
+        vselect.displayPlane = display.AddComponent<Motorcycle_Controller>();
+        vselect.displayPlane.isFake = true;
         Menu<Moo_WorldSelect>(m, "moo_worldselect", "back", "one", "two", "hi", "three");
-        Menu<MooMenu>(m, "moo_shop", "back");
+        Menu<Moo_NGUITest>(m, "moo_nguitest", "play", "jeep", "sandbox", "options", "shop");
+        // No shop logic exists: a plain screen whose back button the scene wires to the manager.
+        MooButton shopBack = Button("back", Menu<MooMenu>(m, "moo_shop").transform);
+        shopBack.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(() => MooManager.self.showLastMenu()));
         Menu<Moo_BackScreen>(m, Persistent.BACK_SCREEN_NAME, "yes", "no");
         foreach (Transform screen in m) Wire(screen.GetComponent<MooMenu>());
     }
@@ -223,6 +237,7 @@ public static class Scene
         Prefab("planehoop", go => go.AddComponent<MeshRenderer>());
         foreach (string puff in new[] { "puff_wide", "puff_cone", "puff_sphere" })
             Prefab(puff, go => go.AddComponent<Puff>().subObjectRenderer = go.AddComponent<MeshRenderer>());
+        RegisterLevels();
     }
     static void Prefab(string name, Action<GameObject> build)
     {

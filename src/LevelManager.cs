@@ -112,6 +112,14 @@ public class LevelManager : MonoBehaviour {
 	
     public static void doNextLevelAndInvokeRateScreen()
     {
+        // The rate screen is shown once, the first time play moves on from a passed level.
+        if (PlayerPrefs.GetInt("shownRateScreen", 0) == 0)
+        {
+            PlayerPrefs.SetInt("shownRateScreen", 1);
+            PlayerPrefs.Save();
+            Moo_RateScreen.show();
+            return;
+        }
         //If current screen is not null, then clear the level first.
         if (DeleteTestStuff.current != null)
         {

@@ -18,7 +18,6 @@ public class Tweenie : MonoBehaviour
     float elapsed;
     callBackMethod callBack;
     bool useRealTime;
-    bool instant;
     bool running;
 
     public static Tweenie makeTweenie()
@@ -54,11 +53,15 @@ public class Tweenie : MonoBehaviour
     }
 
     /// <summary>
-    /// When true, the tween jumps to its end value on its first update.
+    /// When true, the start value is handed over at once, so the object is never seen where it
+    /// was for the frame before the tween's first update.
     /// </summary>
     public Tweenie setInstant(bool inInstant)
     {
-        instant = inInstant;
+        if (inInstant)
+        {
+            callBack(fromValue);
+        }
         return this;
     }
 
@@ -69,7 +72,7 @@ public class Tweenie : MonoBehaviour
             return;
         }
         elapsed += useRealTime ? Time.unscaledDeltaTime : Time.deltaTime;
-        bool finished = instant || elapsed >= duration;
+        bool finished = elapsed >= duration;
         float value = finished ? toValue : Mathf.Lerp(fromValue, toValue, elapsed / duration);
         if (finished)
         {

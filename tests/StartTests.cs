@@ -6,7 +6,7 @@ public class StartTests : GameTest
     public void GameOpensOnTheIntroScreenAndTakesPlay()
     {
         Assert.Equal("moo_intro", MooManager.self.getCurrentMenuName());
-        Assert.Contains("backdrop: planes shown", Screen());
-        Assert.Contains("moo_brief", Tap("play"));
+        Assert.Contains("backdrop: planes shown", Do("screen"));
+        Assert.Contains("moo_brief", Do("tap play"));
     }
 }

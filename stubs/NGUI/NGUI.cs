@@ -31,6 +31,13 @@ public class EventDelegate
     }
 }
 
+/// <summary>Runs its onClick delegates when clicked, as the scene wires a button to any method.</summary>
+public class UIButton : MonoBehaviour
+{
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+    void OnClick() { EventDelegate.Execute(onClick); }
+}
+
 public class UIPopupList : UIWidget
 {
     public static UIPopupList current;
