@@ -44,7 +44,9 @@ public class MenuTests : GameTest
         Assert.Contains("level3: 3\n", screen);
         Assert.Contains("level4: 4 未解锁", screen);
 
-        Assert.Contains("Play the previous level first!", Do("tap level4"));
+        string locked = Do("tap level4");
+        Assert.Contains("Play the previous level first!", locked);
+        Assert.Contains("> Sound clip_crash_2", locked);
         Do("tap ok");
         Do("tap level3");
         Assert.Equal("moo_brief", Current());
@@ -200,11 +202,17 @@ public class MenuTests : GameTest
         Do("open moo_levelpassed");
         Do("tap nextlevel");
         Assert.Equal("moo_ratescreen", Current());
-        Assert.Contains("> OpenURL " + StaticBits.rateURL, Do("tap yes"));
-        Assert.Equal("moo_levelselectsimple", Current());
+        Do("tap no");
+        Assert.Equal("moo_loading", Current());
         Do("open moo_levelpassed");
         Do("tap nextlevel");
         Assert.Equal("moo_loading", Current());
+
+        Save("shownRateScreen", 0);
+        Do("open moo_levelpassed");
+        Do("tap nextlevel");
+        Assert.Contains("> OpenURL " + StaticBits.rateURL, Do("tap yes"));
+        Assert.Equal("moo_levelselectsimple", Current());
     }
 
     [Fact]
