@@ -552,11 +552,6 @@ namespace UnityEngine
 
         public static float value { get { return (float)generator.NextDouble(); } }
 
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
-
         public static float Range(float minInclusive, float maxInclusive)
         {
             return minInclusive + (maxInclusive - minInclusive) * value;

@@ -13,20 +13,15 @@ namespace UnityEngine
     {
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
-        public Vector2[] uv = new Vector2[0];
         public Bounds bounds = new Bounds(Vector3.zero, Vector3.one);
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
     }
     public class Material : Object
     {
         public Color color = Color.white;
-        public Texture mainTexture;
-        public Shader shader;
         Dictionary<string, float> floats = new Dictionary<string, float>();
         public Material() { }
         public Vector2 mainTextureOffset;
-        public Material(Material source) { color = source.color; mainTexture = source.mainTexture; shader = source.shader; }
+        public Material(Material source) { color = source.color; }
         public void SetTextureOffset(string name, Vector2 offset) { mainTextureOffset = offset; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
@@ -40,7 +35,6 @@ namespace UnityEngine
         public Material[] materials { get { return new[] { material }; } set { material = value.Length > 0 ? value[0] : null; } }
         public bool receiveShadows, castShadows;
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
@@ -49,7 +43,7 @@ namespace UnityEngine
     public class LineRenderer : Renderer { }
     public class MeshFilter : Component { public Mesh mesh = new Mesh(); public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
     public class ParticleEmitter : Component { public bool emit, enabled = true; public float minEmission, maxEmission; public Vector3 worldVelocity; }
-    public class ParticleAnimator : Component { public bool autodestruct; public float sizeGrow; }
+    public class ParticleAnimator : Component { public float sizeGrow; }
 
     public class TextMesh : Component { public string text = ""; public Color color = Color.white; public Font font; }
     public class GUIText : Behaviour { public string text = ""; public Color color = Color.white; }
@@ -63,7 +57,7 @@ namespace UnityEngine
     }
 
     public enum LightShadows { None, Hard, Soft }
-    public class Light : Behaviour { public float intensity = 1f; public Color color = Color.white; public LightShadows shadows; }
+    public class Light : Behaviour { public Color color = Color.white; public LightShadows shadows; }
 
     public class AudioClip : Object { public float length; }
     public enum AudioRolloffMode { Logarithmic, Linear, Custom }
@@ -98,10 +92,8 @@ namespace UnityEngine
         }
         public bool Play() { return true; }
         public bool Play(string name) { playing = name; return true; }
-        public void CrossFade(string name, float fade = 0.3f) { playing = name; }
         public AnimationState PlayQueued(string name, QueueMode mode = QueueMode.CompleteOthers) { playing = name; return this[name]; }
         public void Stop() { playing = ""; }
-        public bool IsPlaying(string name) { return playing == name; }
     }
     public class Animator : Behaviour
     {
@@ -111,22 +103,16 @@ namespace UnityEngine
         public void Play(string name) { }
     }
 
-    public class TerrainData : Object { }
     public class Terrain : Behaviour
     {
         public bool drawTreesAndFoliage = true;
         public float treeDistance = 2000, basemapDistance = 1000, heightmapPixelError = 5, detailObjectDistance = 80;
-        public TerrainData terrainData = new TerrainData();
     }
 
-    public enum CameraClearFlags { Skybox, SolidColor, Depth, Nothing }
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f, orthographicSize = 5f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
         public bool orthographic;
-        public int cullingMask = -1;
-        public Color backgroundColor;
-        public CameraClearFlags clearFlags;
         public static Camera main { get { GameObject g = GameObject.FindWithTag("MainCamera"); return g == null ? null : g.GetComponent<Camera>(); } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 

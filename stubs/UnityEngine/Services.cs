@@ -17,8 +17,6 @@ namespace UnityEngine
         public static int frameCount;
         public static float time { get { return inFixedStep ? fixedTime : _time; } internal set { _time = value; } }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : _deltaTime; } internal set { _deltaTime = value; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return _time; } }
         internal static void Reset()
         {
             _time = _deltaTime = fixedTime = unscaledTime = unscaledDeltaTime = 0;
@@ -38,7 +36,6 @@ namespace UnityEngine
         public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
         public float deltaTime;
     }
 
@@ -51,7 +48,6 @@ namespace UnityEngine
         public static Touch[] touches = new Touch[0];
         public static bool multiTouchEnabled = true;
         public static int touchCount { get { return touches.Length; } }
-        public static Touch GetTouch(int i) { return touches[i]; }
 
         public static void SetKey(KeyCode key, bool pressed)
         {
@@ -90,7 +86,6 @@ namespace UnityEngine
             if (name == "Vertical") return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1 : 0) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1 : 0);
             return 0;
         }
-        public static float GetAxis(string name) { return GetAxisRaw(name); }
     }
 
     /// <summary>A key-value store saved to a text file; tests point `path` at a temporary file.</summary>
@@ -129,15 +124,8 @@ namespace UnityEngine
             string s; float v;
             return Values.TryGetValue(key, out s) && float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : defaultValue;
         }
-        public static string GetString(string key, string defaultValue = "")
-        {
-            string s;
-            return Values.TryGetValue(key, out s) ? s : defaultValue;
-        }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void SetFloat(string key, float value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
-        public static void SetString(string key, string value) { Values[key] = value; }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
         public static void Save()
         {
@@ -175,8 +163,6 @@ namespace UnityEngine
         public static Action<string> report = s => Console.WriteLine("> " + s);
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static bool isPlaying = true;
-        public static bool isEditor = false;
-        public static int targetFrameRate;
         public static void OpenURL(string url) { report("OpenURL " + url); }
         public static void Quit() { report("Quit"); }
     }
@@ -187,11 +173,7 @@ namespace UnityEngine
         public static Action<string> output = Console.WriteLine;
         public static void Log(object message) { output(message == null ? "Null" : message.ToString()); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Log(message); }
         public static void LogError(object message) { Log("Error: " + message); }
-        public static void LogException(Exception e) { LogError(e); }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
     }
 
     public static class Screen
@@ -207,13 +189,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         public static int NameToLayer(string name) { return name == "" ? -1 : Array.IndexOf(names, name); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames) if (NameToLayer(n) >= 0) m |= 1 << NameToLayer(n);
-            return m;
-        }
     }
 
     /// <summary>The app's Android activity: a call is reported and does nothing else.</summary>
