@@ -208,6 +208,8 @@ public static partial class Scene
         display.SetActive(false);
         vselect.displayPlane = display.AddComponent<Motorcycle_Controller>();
         vselect.displayPlane.isFake = true;
+        vselect.sub_unavailable = Make("sub_unavailable", vselect.transform);
+        vselect.txt_unavailable = Text("txt_unavailable", vselect.sub_unavailable.transform);
         Menu<Moo_WorldSelect>(m, "moo_worldselect", "back", "one", "two", "hi", "three");
         Menu<Moo_NGUITest>(m, "moo_nguitest", "play", "jeep", "sandbox", "options", "shop");
         // No shop logic exists: a plain screen whose back button the scene wires to the manager.
