@@ -21,7 +21,7 @@ public class BriefReader : MonoBehaviour
         for (int id = 0; id < NUM_LEVELS; id++)
         {
             string kind = "任务";
-            string title = "关卡 " + id;
+            string title = "关卡 " + (id + 1);
             string body = "完成任务,然后安全着陆!";
             if (id == 0)
             {
