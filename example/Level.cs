@@ -1,7 +1,6 @@
 // The host's part of Unity's editor: the level prefabs (lev_N), the plane (planeglobal) and the
 // landing and pickup triggers, built in code with blank art.
 using System;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Scene
@@ -82,12 +81,7 @@ public static partial class Scene
         plane.camTargPosFixed.transform.localPosition = new Vector3(0, 6, -18);
         plane.camTargPosUP = Make("camTargPosUP", go.transform);
         plane.camTargPosUP.transform.localPosition = new Vector3(0, 10, -16);
-        foreach (FieldInfo f in typeof(Motorcycle_Controller).GetFields())
-        {
-            if (f.IsStatic || f.DeclaringType != typeof(Motorcycle_Controller) || f.GetValue(plane) != null) continue;
-            if (f.FieldType == typeof(GameObject)) f.SetValue(plane, Make(f.Name, go.transform));
-            else if (f.FieldType == typeof(GameObject[])) f.SetValue(plane, new GameObject[0]);
-        }
+        Wire(plane);
     }
 
     static WheelCollider Wheel(string name, Transform plane, float x, float z)

@@ -219,13 +219,17 @@ public static partial class Scene
         foreach (Transform screen in m) Wire(screen.GetComponent<MooMenu>());
     }
 
-    /// <summary>Gives each object, text or transform field of a screen that is still empty a blank child of that name.</summary>
+    /// <summary>
+    /// Gives each object, text or transform field that the component's own class declares and
+    /// that is still empty a blank child of that name (an object array, an empty array).
+    /// </summary>
     static void Wire(Component c)
     {
         foreach (System.Reflection.FieldInfo f in c.GetType().GetFields())
         {
-            if (f.IsStatic || f.DeclaringType == typeof(MooMenu) || f.GetValue(c) as UnityEngine.Object) continue;
+            if (f.IsStatic || f.DeclaringType != c.GetType() || f.GetValue(c) != null) continue;
             if (f.FieldType == typeof(GameObject)) f.SetValue(c, Make(f.Name, c.transform));
+            else if (f.FieldType == typeof(GameObject[])) f.SetValue(c, new GameObject[0]);
             else if (f.FieldType == typeof(Transform)) f.SetValue(c, Make(f.Name, c.transform).transform);
             else if (f.FieldType == typeof(MooSubText)) f.SetValue(c, Text(f.Name, c.transform));
         }
