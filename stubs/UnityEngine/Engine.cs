@@ -48,19 +48,20 @@ namespace UnityEngine
             Resources.assets.Clear();
         }
 
-        static List<MonoBehaviour> Live()
+        /// <summary>The components of type T on active objects of the scene.</summary>
+        internal static List<T> Active<T>() where T : Component
         {
-            List<MonoBehaviour> list = new List<MonoBehaviour>();
+            List<T> list = new List<T>();
             foreach (GameObject go in scene.ToArray())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.components)
-                        if (c is MonoBehaviour m && m.enabled && m.awoken && !m.destroyed) list.Add(m);
+                        if (c is T t && !c.destroyed) list.Add(t);
             return list;
         }
         /// <summary>Start for every behaviour that has not had it, then the message to all started ones.</summary>
         static void Run(string message)
         {
-            List<MonoBehaviour> live = Live();
+            List<MonoBehaviour> live = Active<MonoBehaviour>().FindAll(m => m.enabled && m.awoken);
             foreach (MonoBehaviour m in live)
             {
                 if (m.started || m.destroyed || !m.enabled || !m.gameObject.activeInHierarchy) continue;

@@ -224,23 +224,14 @@ namespace UnityEngine
         /// <summary>Enabled colliders on active objects.</summary>
         static List<Collider> Live()
         {
-            List<Collider> list = new List<Collider>();
-            foreach (GameObject go in Engine.scene)
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components)
-                        if (c is Collider col && col.enabled && !col.destroyed) list.Add(col);
-            return list;
+            return Engine.Active<Collider>().FindAll(c => c.enabled);
         }
         static bool IsLive(Collider c) { return c && c.enabled && c.gameObject.activeInHierarchy; }
 
         /// <summary>One fixed step: the engine loop calls this after FixedUpdate.</summary>
         internal static void Simulate(float step)
         {
-            List<Rigidbody> bodies = new List<Rigidbody>();
-            foreach (GameObject go in Engine.scene)
-                if (go.activeInHierarchy)
-                    foreach (Component c in go.components)
-                        if (c is Rigidbody rb && !rb.destroyed) bodies.Add(rb);
+            List<Rigidbody> bodies = Engine.Active<Rigidbody>();
             foreach (Rigidbody rb in bodies) rb.Accelerate(step);
 
             // Wheels: find the ground first, then share each body's load among its grounded wheels.
