@@ -35,6 +35,7 @@ public static class Host
         Engine.Reset();
         Engine.frameLength = 0.02f;
         log.Clear();
+        fingers.Clear();
         quit = false;
         UnityEngine.Debug.output = s => log.Add(s);
         Application.report = s =>
@@ -96,7 +97,13 @@ public static class Host
             switch (w[0].ToLower())
             {
                 case "tap":
-                    if (!Tap(w[1])) return "no button '" + w[1] + "' on the screen";
+                    if (Control(w[1]) is MooClick)
+                    {
+                        Finger(Control(w[1]), true);
+                        Frames(2);
+                        Finger(Control(w[1]), false);
+                    }
+                    else if (!Tap(w[1])) return "no button '" + w[1] + "' on the screen";
                     Frames(10);
                     return Screen();
                 case "key":
@@ -105,8 +112,21 @@ public static class Host
                     Input.SetKey(Key(w[1]), false);
                     Frames(9);
                     return Screen();
-                case "hold": Input.SetKey(Key(w[1]), true); return "";
-                case "release": Input.SetKey(Key(w[1]), false); return "";
+                case "hold":
+                    if (Control(w[1]) != null) Finger(Control(w[1]), true);
+                    else Input.SetKey(Key(w[1]), true);
+                    return "";
+                case "release":
+                    if (Control(w[1]) != null) Finger(Control(w[1]), false);
+                    else Input.SetKey(Key(w[1]), false);
+                    return "";
+                case "stick":
+                    UIJoystick stick = Control(w[1]) as UIJoystick;
+                    if (stick == null) return "no stick '" + w[1] + "' (joystick, throttleStick)";
+                    Finger(stick, true);
+                    stick.gameObject.SendMessage("OnDrag", new Vector2((float.Parse(w[2]) - stick.posx) * stick.radius,
+                        (float.Parse(w[3]) - stick.posy) * stick.radius), SendMessageOptions.DontRequireReceiver);
+                    return "";
                 case "axis": Input.SetAxis(w[1], float.Parse(w[2])); return "";
                 case "tilt": Input.acceleration = new Vector3(float.Parse(w[1]), float.Parse(w[2]), -1); return "";
                 case "wait":
@@ -125,7 +145,7 @@ public static class Host
                     return Screen();
                 case "quit": quit = true; return "";
                 case "help":
-                    return "tap BUTTON | key KEY | hold KEY | release KEY | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | quit";
+                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | quit";
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -147,6 +167,32 @@ public static class Host
         button.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
         button.gameObject.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         return true;
+    }
+
+    /// <summary>An on-screen control of ControlHandler (a MooClick button or a UIJoystick stick) by its name.</summary>
+    static Component Control(string name)
+    {
+        if (ControlHandler.self == null) return null;
+        return ControlHandler.self.GetComponentsInChildren<Component>(true)
+            .FirstOrDefault(c => (c is MooClick || c is UIJoystick) && c.name.Equals(name, StringComparison.OrdinalIgnoreCase));
+    }
+
+    static Dictionary<Component, Touch> fingers = new Dictionary<Component, Touch>();
+    /// <summary>
+    /// Puts a finger on the screen over the control, or lifts it, as the phone reports touches;
+    /// a stick also gets NGUI's press and release.
+    /// </summary>
+    static void Finger(Component control, bool down)
+    {
+        if (down && !fingers.ContainsKey(control))
+        {
+            Vector3 p = MooCam.cam.WorldToScreenPoint(control.transform.position);
+            fingers[control] = new Touch { fingerId = fingers.Count == 0 ? 0 : fingers.Values.Max(f => f.fingerId) + 1, position = new Vector2(p.x, p.y), phase = TouchPhase.Stationary };
+            if (control is UIJoystick) control.gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        }
+        if (!down && fingers.Remove(control) && control is UIJoystick)
+            control.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+        Input.touches = fingers.Values.ToArray();
     }
 
     /// <summary>The open screen with its labels and buttons, HUD, toast, instructor, plane and log.</summary>
@@ -174,8 +220,17 @@ public static class Host
         if (Motorcycle_Controller.self != null)
         {
             Transform p = Motorcycle_Controller.self.transform;
-            s.AppendLine(string.Format("plane: at {0}, altitude {1:0.0}, speed {2:0.0}", p.position, p.position.y,
-                Motorcycle_Controller.self.body == null ? 0 : Motorcycle_Controller.self.body.velocity.magnitude));
+            s.AppendLine(string.Format("plane: at {0}, altitude {1:0.0}, speed {2:0.0}{3}", p.position, Motorcycle_Controller.altitude,
+                Motorcycle_Controller.self.body.velocity.magnitude, Motorcycle_Controller.self.onGround ? ", on the ground" : ""));
+        }
+        if (LevelManager.playing && menu == null)
+        {
+            s.AppendLine("controls: " + string.Join(" ", ControlHandler.self.GetComponentsInChildren<MooClick>().Select(c => c.name)
+                .Concat(ControlHandler.self.GetComponentsInChildren<UIJoystick>().Where(j => j.enabled)
+                    .Select(j => string.Format("{0}({1:0.00},{2:0.00})", j.name, j.posx, j.posy)))));
+            s.AppendLine(string.Format("gauges: altimeter {0:0}°, velo {1:0}°", Needle(MeshAltimeter.self.needleHolder), Needle(MeshVelo.self.needleHolder)));
+            if (MooHud.self.fuel_quad.activeInHierarchy) s.AppendLine(string.Format("fuel: {0:0%}", FuelBar.self.mySlider.value));
+            s.AppendLine(("camera: " + Plain(ControlHandler.self.camText.text).Replace("Camera:\n", "") + " at ").Replace("  ", " ") + CameraFollow2D.self.transform.position);
         }
         for (int i = 0, n; i < log.Count; i += n)
         {
@@ -184,6 +239,13 @@ public static class Host
         }
         log.Clear();
         return s.ToString().TrimEnd();
+    }
+
+    /// <summary>A gauge's needle turn in degrees, -180..180.</summary>
+    static float Needle(GameObject needle)
+    {
+        float z = needle.transform.localEulerAngles.z;
+        return z > 180 ? z - 360 : z;
     }
 
     /// <summary>A text without NGUI's colour tags, as a reader sees it.</summary>

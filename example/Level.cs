@@ -13,7 +13,7 @@ public static partial class Scene
 
     static void RegisterLevels()
     {
-        Level(0, d => d.isTutorial = true);
+        Level(0, d => { d.isTutorial = true; d.doShowTutorial = true; });
         for (int i = 1; i <= 19; i++) Level(i, d => { });
         Level(LevelManager.freeplayID, d => { });
         Level(41, d => d.isDrive = true);
@@ -23,31 +23,72 @@ public static partial class Scene
         Prefab("parachuter", go => go.AddComponent<Parachuter>());
     }
 
+    /// <summary>The shore: west of it (-x) the ground drops under a lake whose top (2) lies below the floor.</summary>
+    const float shore = -80;
+
     /// <summary>
-    /// A level: DeleteTestStuff with the level's mode, a large ground box on layer ground_terrain,
-    /// the start point on it, the end point ahead along +z, a mid point beside the way, and a few boxes.
+    /// A level: DeleteTestStuff with the level's mode, ground on layer ground_terrain with a lake
+    /// to the west, the start point on it, the end point ahead along +z with the camera's view of
+    /// it, a mid point beside the way, a few boxes, and a KaboomTrigger behind the start. Level 7
+    /// (shown 8, windy in the loading hint) has a wind from the west.
     /// </summary>
     static void Level(int id, Action<DeleteTestStuff> mode)
     {
         Prefab("lev_" + id, go =>
         {
-            mode(go.AddComponent<DeleteTestStuff>());
-            Box("ground", go.transform, new Vector3(0, groundHeight - 5, 0), new Vector3(4000, 10, 4000), "ground_terrain");
+            DeleteTestStuff d = go.AddComponent<DeleteTestStuff>();
+            mode(d);
+            Box("ground", go.transform, new Vector3((2000 + shore) / 2, groundHeight - 5, 0), new Vector3(2000 - shore, 10, 4000), "ground_terrain");
+            Box("lakebed", go.transform, new Vector3((shore - 2000) / 2, -5, 0), new Vector3(2000 + shore, 10, 4000), "ground_terrain");
+            Box("water", go.transform, new Vector3((shore - 2000) / 2, 1, 0), new Vector3(2000 + shore, 2, 4000), "Water").tag = "Water";
             Make("startpoint", go.transform).transform.localPosition = new Vector3(0, groundHeight, 0);
             float end = 120 + 10 * (id % 20);
-            Make("endpoint", go.transform).transform.localPosition = new Vector3(0, groundHeight, end);
+            GameObject endpoint = Make("endpoint", go.transform);
+            endpoint.transform.localPosition = new Vector3(0, groundHeight, end);
+            d.cam_exit_looktarg = endpoint;
+            d.cam_exit_targpos = Make("cam_exit_targpos", go.transform);
+            d.cam_exit_targpos.transform.localPosition = new Vector3(0, groundHeight + 30, end - 40);
             Make("midpoint", go.transform).transform.localPosition = new Vector3(-40, groundHeight, end / 2);
             for (int i = 1; i <= 3; i++)
                 Box("box" + i, go.transform, new Vector3(i % 2 == 0 ? 20 : -20, groundHeight + 2 * i, end * i / 4), new Vector3(10, 4 * i, 10), "based");
+            GameObject kaboom = Box("kaboom", go.transform, new Vector3(0, groundHeight + 15, -60), new Vector3(20, 30, 20), "Default");
+            kaboom.GetComponent<BoxCollider>().isTrigger = true;
+            kaboom.AddComponent<KaboomTrigger>().reasonString = "Kaboom!";
+            if (id == 7)
+            {
+                GameObject wind = Make("windpoint", go.transform);
+                wind.transform.forward = Vector3.right;
+                wind.transform.localScale = new Vector3(0.2f, 1, 1);
+            }
         });
     }
 
-    static void Box(string name, Transform parent, Vector3 position, Vector3 size, string layer)
+    static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, string layer)
     {
         GameObject go = Make(name, parent);
         go.layer = LayerMask.NameToLayer(layer);
         go.transform.localPosition = position;
         go.AddComponent<BoxCollider>().size = size;
+        return go;
+    }
+
+    /// <summary>
+    /// A free-play mission starter: a trigger with the children that MissionStarter finds by name.
+    /// They stand in the main scene, as the code keeps them (its list is never emptied, and every
+    /// level but free play hides them), not in lev_40, whose objects go with the level.
+    /// </summary>
+    static void Starter(int levelId, Vector3 position)
+    {
+        GameObject go = Root("missionstarter_" + levelId);
+        go.transform.position = position;
+        BoxCollider box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.center = new Vector3(0, 5, 0);
+        box.size = new Vector3(20, 10, 20);
+        go.AddComponent<MissionStarter>().myLevelID = levelId;
+        foreach (string child in new[] { "info", "particle", "star1", "star2", "star3" }) Make(child, go.transform);
+        Make("texte", go.transform).AddComponent<TextMesh>();
+        Make("texte (1)", go.transform).AddComponent<TextMesh>();
     }
 
     /// <summary>
@@ -62,8 +103,12 @@ public static partial class Scene
         plane.body = go.AddComponent<Rigidbody>();
         // The mass at which doHelicopter's hover force (hoverVal * fixedDeltaTime) holds altitude.
         plane.body.mass = plane.hoverVal * Time.fixedDeltaTime / -Physics.gravity.y;
+        // Low throttle gives a fraction of the hover force (0.7 to 0.99) times this: 1 lets it sink.
+        plane.descentSpeed = 1;
         GameObject hull = Make("Collider", go.transform);
         hull.tag = "Motorcycle";
+        // The player's vehicle layer, which a KaboomTrigger catches.
+        hull.layer = LayerMask.NameToLayer("Jeep");
         BoxCollider box = hull.AddComponent<BoxCollider>();
         box.center = new Vector3(0, 1.4f, 0);
         box.size = new Vector3(3, 1.6f, 7);

@@ -54,8 +54,17 @@ public static partial class Scene
         follow.screenieComponents = new Behaviour[0];
         follow.behaviours = new Behaviour[0];
 
+        // The menu and controls camera, far above the ceiling (300) that the plane is held under,
+        // so that its rays meet the on-screen controls alone.
+        GameObject ui = Root("MooCam");
+        ui.transform.position = uiPosition;
+        ui.AddComponent<Camera>().orthographic = true;
+        ui.AddComponent<MooCam>();
+
         GameObject minimap = Root("MinimapCamera");
         minimap.AddComponent<MinimapCamera>().SelfCamera = minimap.AddComponent<Camera>();
+
+        for (int i = 1; i <= 3; i++) Starter(i, new Vector3(30 * (i - 2), groundHeight, 40));
 
         BuildHud();
         BuildControls();
@@ -63,6 +72,8 @@ public static partial class Scene
 
         foreach (GameObject r in roots) r.SetActive(true);
     }
+
+    static readonly Vector3 uiPosition = new Vector3(0, 1000, 0);
 
     static GameObject Root(string name)
     {
@@ -127,24 +138,43 @@ public static partial class Scene
         radar.mat_yellow = new Material(); radar.mat_green = new Material(); radar.mat_white = new Material();
         radar.mat_red = new Material(); radar.mat_grey = new Material(); radar.prerenderedMaterial = new Material();
         radar.prerenderedTexture = Make("prerendered", h.radar_quad.transform).AddComponent<UITexture>();
+        UISlider fuel = h.fuel_quad.AddComponent<UISlider>();
+        fuel.foregroundWidget = Make("foreground", h.fuel_quad.transform).AddComponent<UISprite>();
+        h.fuel_quad.AddComponent<FuelBar>();
+        // The gauges are meshes of their own that place themselves on the screen, apart from the
+        // quads that the HUD hides.
+        MeshAltimeter altimeter = Make("altimeter", hud.transform).AddComponent<MeshAltimeter>();
+        altimeter.needleHolder = Make("needleHolder", altimeter.transform);
+        MeshVelo velo = Make("velo", hud.transform).AddComponent<MeshVelo>();
+        velo.needleHolder = Make("needleHolder", velo.transform);
     }
 
     static void BuildControls()
     {
+        // The on-screen controls lie in a row in front of the menu camera, where a finger on the
+        // screen finds them.
         GameObject controls = Root("ControlHandler");
+        controls.transform.position = uiPosition + new Vector3(0, 0, 10);
         ControlHandler c = controls.AddComponent<ControlHandler>();
+        controls.AddComponent<TiltQuat>();
         Transform t = controls.transform;
+        int place = 0;
         foreach (System.Reflection.FieldInfo f in typeof(ControlHandler).GetFields())
         {
             if (f.IsStatic) continue;
-            if (f.FieldType == typeof(MooClick)) f.SetValue(c, Click(f.Name, t));
-            else if (f.FieldType == typeof(GUITexture)) f.SetValue(c, Make(f.Name, t).AddComponent<GUITexture>());
+            Component made = null;
+            if (f.FieldType == typeof(MooClick)) made = Click(f.Name, t);
+            else if (f.FieldType == typeof(GUITexture)) made = Make(f.Name, t).AddComponent<GUITexture>();
             else if (f.FieldType == typeof(UIJoystick))
             {
                 GameObject go = Make(f.Name, t);
                 go.AddComponent<UISprite>();
-                f.SetValue(c, go.AddComponent<UIJoystick>());
+                made = go.AddComponent<UIJoystick>();
             }
+            if (made == null) continue;
+            f.SetValue(c, made);
+            made.transform.localPosition = new Vector3(-7.5f + 1.5f * (place % 11), -4 + 1.5f * (place / 11), 0);
+            place++;
         }
         c.btnExit = Button("global_exit", t);
         c.btnOtherOver = Make("btnOtherOver", t);

@@ -1572,7 +1572,7 @@ public class Motorcycle_Controller : MonoBase
 
                 if (pickupState == true)
                 {
-                    int groundterrainLayer = LayerMask.NameToLayer("ground_terrain") | LayerMask.NameToLayer("based") | LayerMask.NameToLayer("Water");
+                    int groundterrainLayer = (1 << LayerMask.NameToLayer("ground_terrain")) | (1 << LayerMask.NameToLayer("based")) | (1 << LayerMask.NameToLayer("Water"));
 
                     if (Physics.Raycast(rope.transform.position, Vector3.up * -1, out hit, 120, groundterrainLayer))
                     {
@@ -1610,7 +1610,7 @@ public class Motorcycle_Controller : MonoBase
 
                 if (showTracers)
                 {
-                    int groundterrainLayer = LayerMask.NameToLayer("ground_terrain") | LayerMask.NameToLayer("based") | LayerMask.NameToLayer("Water");
+                    int groundterrainLayer = (1 << LayerMask.NameToLayer("ground_terrain")) | (1 << LayerMask.NameToLayer("based")) | (1 << LayerMask.NameToLayer("Water"));
 
                     if (Physics.Raycast(tracers[i].transform.position, Vector3.up * -1, out hit, 8, groundterrainLayer))
                     {
@@ -1904,9 +1904,8 @@ public class Motorcycle_Controller : MonoBase
         // doAnimations) sees the values from this step.
         altitude = 0;
 
-        // Combines layer indices with a bitwise OR rather than building a bit mask from them, and
-        // passes the result to Raycast as a layer mask.
-        int groundterrainLayer = LayerMask.NameToLayer("ground_terrain") | LayerMask.NameToLayer("based") | LayerMask.NameToLayer("Water");
+        // The mask of the ground_terrain, based and Water layers.
+        int groundterrainLayer = (1 << LayerMask.NameToLayer("ground_terrain")) | (1 << LayerMask.NameToLayer("based")) | (1 << LayerMask.NameToLayer("Water"));
 
         onGround = false;
 

@@ -23,7 +23,8 @@ public class Persistent : MonoBehaviour
     public static int crash_reason = 0;
 
     public static bool frustration = false;
-    public static bool analogue = false;
+    // The phone is flown with the on-screen sticks, not the GUITexture buttons.
+    public static bool analogue = true;
     public static bool isPausedForHint = false;
     public static bool inEditor = false;
     public static bool testing = false;
