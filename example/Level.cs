@@ -14,13 +14,18 @@ public static partial class Scene
     static void RegisterLevels()
     {
         Level(0, d => { d.isTutorial = true; d.doShowTutorial = true; });
-        for (int i = 1; i <= 19; i++) Level(i, d => { });
+        for (int i = 1; i <= 39; i++)
+        {
+            int id = i;
+            Level(id, d => Mission(id, d));
+        }
         Level(LevelManager.freeplayID, d => { });
         Level(41, d => d.isDrive = true);
         Prefab("planeglobal", Plane);
         Prefab("trig_landing", go => Trigger(go, true));
         Prefab("trig_pickup", go => Trigger(go, false));
         Prefab("parachuter", go => go.AddComponent<Parachuter>());
+        Prefab("missile", Missile);
     }
 
     /// <summary>The shore: west of it (-x) the ground drops under a lake whose top (2) lies below the floor.</summary>
@@ -28,16 +33,16 @@ public static partial class Scene
 
     /// <summary>
     /// A level: DeleteTestStuff with the level's mode, ground on layer ground_terrain with a lake
-    /// to the west, the start point on it, the end point ahead along +z with the camera's view of
-    /// it, a mid point beside the way, a few boxes, and a KaboomTrigger behind the start. Level 7
-    /// (shown 8, windy in the loading hint) has a wind from the west.
+    /// to the west, the start point on it, the end point ahead along +z, the mid point (pickup
+    /// zone) on the way at z 40, the drop point at z 80, the camera's shots of them, a few boxes
+    /// beside the way, and a KaboomTrigger behind the start. Level 7 (shown 8, windy in the loading
+    /// hint) has a wind from the west.
     /// </summary>
     static void Level(int id, Action<DeleteTestStuff> mode)
     {
         Prefab("lev_" + id, go =>
         {
             DeleteTestStuff d = go.AddComponent<DeleteTestStuff>();
-            mode(d);
             Box("ground", go.transform, new Vector3((2000 + shore) / 2, groundHeight - 5, 0), new Vector3(2000 - shore, 10, 4000), "ground_terrain");
             Box("lakebed", go.transform, new Vector3((shore - 2000) / 2, -5, 0), new Vector3(2000 + shore, 10, 4000), "ground_terrain");
             Box("water", go.transform, new Vector3((shore - 2000) / 2, 1, 0), new Vector3(2000 + shore, 2, 4000), "Water").tag = "Water";
@@ -45,10 +50,14 @@ public static partial class Scene
             float end = 120 + 10 * (id % 20);
             GameObject endpoint = Make("endpoint", go.transform);
             endpoint.transform.localPosition = new Vector3(0, groundHeight, end);
-            d.cam_exit_looktarg = endpoint;
-            d.cam_exit_targpos = Make("cam_exit_targpos", go.transform);
-            d.cam_exit_targpos.transform.localPosition = new Vector3(0, groundHeight + 30, end - 40);
-            Make("midpoint", go.transform).transform.localPosition = new Vector3(-40, groundHeight, end / 2);
+            GameObject midpoint = Make("midpoint", go.transform);
+            midpoint.transform.localPosition = new Vector3(0, groundHeight, 40);
+            d.droppoint = Make("droppoint", go.transform);
+            d.droppoint.transform.localPosition = new Vector3(0, groundHeight, 80);
+            Shot(d, "intro", midpoint);
+            Shot(d, "dropping", d.droppoint);
+            Shot(d, "dropzone", d.droppoint);
+            Shot(d, "exit", endpoint);
             for (int i = 1; i <= 3; i++)
                 Box("box" + i, go.transform, new Vector3(i % 2 == 0 ? 20 : -20, groundHeight + 2 * i, end * i / 4), new Vector3(10, 4 * i, 10), "based");
             GameObject kaboom = Box("kaboom", go.transform, new Vector3(0, groundHeight + 15, -60), new Vector3(20, 30, 20), "Default");
@@ -60,7 +69,17 @@ public static partial class Scene
                 wind.transform.forward = Vector3.right;
                 wind.transform.localScale = new Vector3(0.2f, 1, 1);
             }
+            mode(d);
         });
+    }
+
+    /// <summary>A camera shot of the level (intro, dropping, dropzone, exit): the object, seen from above and behind.</summary>
+    static void Shot(DeleteTestStuff d, string shot, GameObject look)
+    {
+        GameObject position = Make("cam_" + shot + "_targpos", d.transform);
+        position.transform.position = look.transform.position + new Vector3(0, 30, -40);
+        typeof(DeleteTestStuff).GetField("cam_" + shot + "_looktarg").SetValue(d, look);
+        typeof(DeleteTestStuff).GetField("cam_" + shot + "_targpos").SetValue(d, position);
     }
 
     static GameObject Box(string name, Transform parent, Vector3 position, Vector3 size, string layer)
@@ -126,7 +145,45 @@ public static partial class Scene
         plane.camTargPosFixed.transform.localPosition = new Vector3(0, 6, -18);
         plane.camTargPosUP = Make("camTargPosUP", go.transform);
         plane.camTargPosUP.transform.localPosition = new Vector3(0, 10, -16);
+        // The chain: two tops on ropes from inside the plane, two bottoms (the hooks) on ropes from
+        // them, the wrecking ball on a rope from a hook and the magnet, which the code moves.
+        plane.chainTopA = Link("chainTopA", plane.body, new Vector3(-0.5f, 0.5f, 0), 1.5f);
+        plane.chainTopB = Link("chainTopB", plane.body, new Vector3(0.5f, 0.5f, 0), 1.5f);
+        plane.chainBottomA = Link("chainBottomA", plane.chainTopA.GetComponent<Rigidbody>(), Vector3.zero, 2);
+        plane.chainBottomB = Link("chainBottomB", plane.chainTopB.GetComponent<Rigidbody>(), Vector3.zero, 2);
+        foreach (GameObject hook in new[] { plane.chainBottomA, plane.chainBottomB })
+        {
+            CapsuleCollider capsule = hook.AddComponent<CapsuleCollider>();
+            capsule.radius = 0.2f;
+            capsule.height = 1;
+        }
+        plane.wreckingBall = Link("wreckingBall", plane.chainBottomA.GetComponent<Rigidbody>(), Vector3.zero, 1);
+        plane.wreckingBall.GetComponent<Rigidbody>().useGravity = false;
+        plane.wreckingBall.AddComponent<SphereCollider>().radius = 0.8f;
+        plane.magnetObject = Make("magnetObject", go.transform);
+        plane.magnetObject.AddComponent<Rigidbody>().isKinematic = true;
         Wire(plane);
+    }
+
+    /// <summary>A link of the chain: a light body of the plane, on a rope of this length from its anchor, where it starts.</summary>
+    static GameObject Link(string name, Rigidbody anchor, Vector3 connectedAnchor, float length)
+    {
+        GameObject go = Make(name, anchor.transform.root);
+        go.transform.position = anchor.transform.TransformPoint(connectedAnchor);
+        go.AddComponent<Rigidbody>().mass = 0.05f;
+        SpringJoint rope = go.AddComponent<SpringJoint>();
+        rope.connectedBody = anchor;
+        rope.connectedAnchor = connectedAnchor;
+        rope.maxDistance = length;
+        return go;
+    }
+
+    /// <summary>The missile: a light body with a trigger, which the code steers.</summary>
+    static void Missile(GameObject go)
+    {
+        go.AddComponent<Rigidbody>().useGravity = false;
+        go.AddComponent<SphereCollider>().isTrigger = true;
+        go.AddComponent<Missile>().flightSpeed = 30;
     }
 
     static WheelCollider Wheel(string name, Transform plane, float x, float z)

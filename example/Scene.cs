@@ -23,6 +23,7 @@ public static partial class Scene
         p.fakePlane = Make("fakePlane", persistent.transform);
         p.fakePlane2 = Make("fakePlane2", persistent.transform);
         p.sourceFire = Make("sourceFire", persistent.transform);
+        p.sourceFire.AddComponent<Fire>();
         p.sourceFire.SetActive(false);
         p.mat_notslippy = new PhysicMaterial();
         persistent.AddComponent<LevelManager>();
@@ -65,6 +66,7 @@ public static partial class Scene
         minimap.AddComponent<MinimapCamera>().SelfCamera = minimap.AddComponent<Camera>();
 
         for (int i = 1; i <= 3; i++) Starter(i, new Vector3(30 * (i - 2), groundHeight, 40));
+        Starter(41, new Vector3(0, groundHeight, 80));
 
         BuildHud();
         BuildControls();

@@ -172,7 +172,7 @@ public class Game_Herc : MonoBase {
 	public static List<Game_Herc> cleanupList = new List<Game_Herc>();
 
 	// desc: creates a bunch of parachuters around the drop point
-	// called: at the dropping in gameState
+	// called: on reaching the drop point in the flight gameState
 	public static void attemptDrop() {
 
 		// Guards against creating parachuters twice; cleanUp resets it.
@@ -654,6 +654,13 @@ public class Game_Herc : MonoBase {
 					hiddenReBrake = true;
 				}
 
+			}
+
+			// The drop point is reached like a landing zone: within its half width (15), the
+			// passengers are dropped.
+			if (DeleteTestStuff.current.hercUsesDropPoint && DeleteTestStuff.current.droppoint.activeSelf &&
+			    (Motorcycle_Controller.self.transform.position - DeleteTestStuff.current.droppoint.transform.position).magnitude < 15f) {
+				attemptDrop();
 			}
 
 			float magnitude = Motorcycle_Controller.self.body.velocity.magnitude;

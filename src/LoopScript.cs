@@ -182,6 +182,15 @@ public class LoopScript : MonoBehaviour {
     }
   }
   
+  /// <summary>
+  /// The hoop's collider is a trigger: the plane flying through it makes the contact.
+  /// </summary>
+  void OnTriggerEnter (Collider other) {
+    if (Motorcycle_Controller.getMCFromParent(other.transform) != null) {
+      planeContact();
+    }
+  }
+  
   public void planeContact () {
     
     // Contacts are ignored until Motorcycle_Controller.goodToGo is true, and while

@@ -4,25 +4,6 @@ using Xunit;
 /// <summary>Levels flown through the host's on-screen controls, tilt and typed commands.</summary>
 public class PlayTests : GameTest
 {
-    static Motorcycle_Controller Plane { get { return Motorcycle_Controller.self; } }
-
-    /// <summary>Full throttle for a second, then the hover band, then the stick ahead.</summary>
-    static void TakeOffAndFlyAhead()
-    {
-        Do("stick throttleStick 0 1");
-        Do("wait 1s");
-        Do("stick throttleStick 0 0");
-        Do("stick joystick 0 1");
-    }
-
-    /// <summary>Lets the stick go and pulls the throttle down, so the plane sinks and settles.</summary>
-    static void Land()
-    {
-        Do("release joystick");
-        Do("stick throttleStick 0 -1");
-        Do("wait 8s");
-    }
-
     [Fact]
     public void BriefLoadingAndPlayShowTheHudAndGauges()
     {
@@ -31,7 +12,7 @@ public class PlayTests : GameTest
         Assert.Contains("loadingHint: 不同的相机角度可能更容易!", Do("tap play"));
         Do("wait 3s");
         Assert.True(LevelManager.playing);
-        Assert.NotNull(Plane);
+        Assert.NotNull(Motorcycle_Controller.self);
         string screen = Do("screen");
         Assert.Contains("gauges: altimeter 0°, velo 0°", screen);
         Assert.Contains("throttleStick(0.00,0.00)", screen);
@@ -54,7 +35,7 @@ public class PlayTests : GameTest
         Do("wait 1s");
         Do("stick throttleStick 0 0");
         Do("wait 3s");
-        Assert.True(Plane.transform.position.x > 3);
+        Assert.True(Plane.position.x > 3);
     }
 
     [Fact]
@@ -63,31 +44,31 @@ public class PlayTests : GameTest
         LoadTutorial();
         Do("stick throttleStick 0 1");
         Do("wait 2s");
-        Assert.False(Plane.onGround);
+        Assert.False(Motorcycle_Controller.self.onGround);
         Assert.True(Motorcycle_Controller.altitude > 2);
         Do("hold btnRotLeft");
         Do("wait 1s");
         Do("release btnRotLeft");
-        float heading = Plane.transform.eulerAngles.y;
+        float heading = Plane.eulerAngles.y;
         Assert.InRange(heading, 200, 340);
         Do("stick throttleStick 0 0");
         Do("stick joystick 0 1");
         Do("wait 3s");
-        Assert.True(Plane.transform.position.x < -15);
-        Assert.True(Vector3.Distance(CameraFollow2D.self.transform.position, Plane.transform.position) < 30);
+        Assert.True(Plane.position.x < -15);
+        Assert.True(Vector3.Distance(CameraFollow2D.self.transform.position, Plane.position) < 30);
         Assert.Contains("camera: Pilot", Do("tap camButton"));
         Assert.True(CameraFollow2D.doFixedCam);
 
         Do("release joystick");
         Do("tap switch_tilt_off");
         Assert.True(ControlHandler.tilt_enabled);
-        Vector3 before = Plane.transform.position;
+        Vector3 before = Plane.position;
         Do("tilt 0 0.6");
         Do("wait 2s");
-        Assert.True(Vector3.Distance(before, Plane.transform.position) > 5);
+        Assert.True(Vector3.Distance(before, Plane.position) > 5);
         Do("tilt 0 0");
         Land();
-        Assert.True(Plane.onGround);
+        Assert.True(Motorcycle_Controller.self.onGround);
     }
 
     [Fact]
@@ -106,7 +87,7 @@ public class PlayTests : GameTest
         Assert.True(LevelScript.canLand);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(BoardingTriggers.exitTrigger.gameObject.activeSelf);
-        Do("wait 11s");
+        FlyTo(120);
         Land();
         Assert.Equal("moo_levelpassed", Current());
         Assert.Equal(1, PlayerPrefs.GetInt("level_passed_0"));
@@ -151,14 +132,14 @@ public class PlayTests : GameTest
     public void NoFlyCountdownWarnsFailsAndIsStoppedOnLeaving()
     {
         LoadTutorial();
-        Plane.inNoFlyZone();
+        Motorcycle_Controller.self.inNoFlyZone();
         Do("wait 2s");
         Assert.Matches(@"toast: (转向|舱内压力低)! \(\d+\)", Do("screen"));
-        Plane.outNoFlyZone();
+        Motorcycle_Controller.self.outNoFlyZone();
         Assert.Contains("toast: 安全区", Do("screen"));
         Do("wait 30s");
         Assert.True(LevelManager.playing);
-        Plane.inNoFlyZone();
+        Motorcycle_Controller.self.inNoFlyZone();
         Do("wait 24s");
         Assert.Equal("moo_levelfailed", Current());
         Assert.Contains("reasonText: 你放弃了任务!", Do("screen"));
@@ -172,8 +153,7 @@ public class PlayTests : GameTest
         Do("wait 3s");
         Assert.True(LevelManager.isFreeplay);
         Assert.Contains("fuel: 99%", Do("screen"));
-        TakeOffAndFlyAhead();
-        Do("wait 4s");
+        FlyTo(40);
         Land();
         Assert.Equal("moo_brief", Current());
         Assert.Equal(2, LevelManager.briefCache);

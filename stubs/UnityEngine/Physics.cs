@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: plain physics. Rigidbodies, colliders with world bounds, trigger
-// and collision messages, raycasts against bounds, and wheel colliders.
+// and collision messages, raycasts against bounds, wheel colliders, and spring joints as ropes.
 using System;
 using System.Collections.Generic;
 
@@ -193,6 +193,29 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// Holds its body within maxDistance of the connected body's anchor, as a rope: the spring is
+    /// left out, so the body hangs slack, swings (without turning) and is dragged at the rope's end.
+    /// </summary>
+    public class SpringJoint : Component
+    {
+        public Rigidbody connectedBody;
+        public Vector3 connectedAnchor;
+        public float maxDistance;
+        internal void Hold()
+        {
+            Rigidbody body = GetComponent<Rigidbody>();
+            if (body == null || body.isKinematic || !connectedBody) return;
+            Vector3 d = transform.position - connectedBody.transform.TransformPoint(connectedAnchor);
+            float over = d.magnitude - maxDistance;
+            if (over <= 0f) return;
+            Vector3 n = d.normalized;
+            transform.position -= n * over;
+            float outward = Vector3.Dot(body.velocity - connectedBody.velocity, n);
+            if (outward > 0f) body.velocity -= n * outward;
+        }
+    }
+
     public struct RaycastHit
     {
         public Vector3 point, normal;
@@ -266,6 +289,7 @@ namespace UnityEngine
             }
             foreach (var (rb, impulse, point) in pushes) rb.Push(impulse, point);
             foreach (Rigidbody rb in bodies) rb.Move(step);
+            foreach (SpringJoint j in Engine.Active<SpringJoint>()) j.Hold();
 
             // Overlapping bounds: pairs with at least one body; a body stops against static colliders.
             Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
