@@ -144,15 +144,15 @@ public static class Host
                     Frames(10);
                     return Screen();
                 case "quit": quit = true; return "";
+                default: return Scene.Command(w) ?? "unknown command '" + w[0] + "' (type help)";
                 case "help":
-                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | quit";
+                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | look NAME | quit";
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
         {
             return "can't read '" + line + "' (type help)";
         }
-        return "unknown command '" + w[0] + "' (type help)";
     }
 
     /// <summary>Taps the visible button with this string, as NGUI's UICamera would: press, release, click.</summary>

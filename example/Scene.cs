@@ -69,6 +69,7 @@ public static partial class Scene
         BuildHud();
         BuildControls();
         BuildMenus();
+        BuildHelpers();
 
         foreach (GameObject r in roots) r.SetActive(true);
     }

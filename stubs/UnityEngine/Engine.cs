@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: the player loop. Not a Unity type: the host calls Engine.Frame()
-// to run one frame (fixed steps, Update, invokes, coroutines, LateUpdate, end-of-frame destroys).
+// to run one frame (fixed steps, Update, invokes, coroutines, LateUpdate, camera renders,
+// end-of-frame destroys).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +24,8 @@ namespace UnityEngine
         public static float frameLength = 0.02f;
         /// <summary>Exceptions thrown by game code inside messages; Unity logs them and goes on.</summary>
         public static List<Exception> exceptions = new List<Exception>();
+        /// <summary>Called where Unity would draw a camera's view, so that the host can look at the scene as it is then.</summary>
+        public static Action<Camera> drawing;
 
         /// <summary>Builds objects as assets: not in the scene, no messages, until instantiated.</summary>
         public static GameObject BuildAsset(string name, Action<GameObject> build)
@@ -101,6 +104,7 @@ namespace UnityEngine
             }
             Resume(null);
             Run("LateUpdate");
+            Render();
             Resume(typeof(WaitForEndOfFrame));
             foreach (PendingDestroy d in destroyQueue.ToArray())
             {
@@ -109,6 +113,24 @@ namespace UnityEngine
                 DestroyNow(d.obj);
             }
             Input.EndFrame();
+        }
+
+        /// <summary>Each enabled camera renders, by depth: the scripts on its object get OnPreCull before and OnPostRender after.</summary>
+        static void Render()
+        {
+            List<Camera> cameras = Active<Camera>().FindAll(c => c.enabled);
+            cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+            foreach (Camera cam in cameras)
+            {
+                Send(cam.gameObject, "OnPreCull");
+                if (drawing != null) drawing(cam);
+                Send(cam.gameObject, "OnPostRender");
+            }
+        }
+        static void Send(GameObject go, string message)
+        {
+            foreach (Component c in go.components.ToArray())
+                if (c is MonoBehaviour m && m.started && m.enabled && !m.destroyed) Call(m, message, null);
         }
 
         static void Resume(Type kind)

@@ -1,0 +1,43 @@
+// The host's part of Unity's editor for the camera helpers, the small components and the editor
+// tools: the scene objects that carry them (where the code names no place, the place their code
+// fits, said at each), and their typed commands: look.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Scene
+{
+    /// <summary>What each camera drew at its last render, by its name.</summary>
+    static Dictionary<string, string> drawn = new Dictionary<string, string>();
+
+    static GameObject RootNamed(string name) { return roots.Find(r => r.name == name); }
+
+    static void BuildHelpers()
+    {
+        // The level's terrain and the sun, whose trees and shadows Foggy turns off for the minimap
+        // camera: a map drawn from above needs neither.
+        Persistent p = RootNamed("Persistent").GetComponent<Persistent>();
+        p.mainTerrain = Make("mainTerrain", p.transform).AddComponent<Terrain>();
+        p.light_high = Root("light_high").AddComponent<Light>();
+        p.light_high.shadows = LightShadows.Soft;
+        RootNamed("MinimapCamera").AddComponent<Foggy>().enableFog = false;
+        drawn.Clear();
+        Engine.drawing = cam => drawn[cam.name] = "trees " + (p.mainTerrain.drawTreesAndFoliage ? "on" : "off") + ", shadows " + p.light_high.shadows;
+    }
+
+    /// <summary>The helpers' typed commands; null for any other command.</summary>
+    public static string Command(string[] w)
+    {
+        switch (w[0].ToLower())
+        {
+            case "look":
+                GameObject go = GameObject.Find(w[1]);
+                if (go == null) return "nothing called '" + w[1] + "' in the scene";
+                Transform t = go.transform;
+                string s = string.Format("{0}: at {1}, turned {2}, scale {3}", go.name, t.position, t.eulerAngles, t.localScale);
+                if (go.GetComponent<GUIText>() != null) s += "\n  text: " + go.GetComponent<GUIText>().text.TrimEnd().Replace("\n", " / ");
+                if (go.GetComponent<Camera>() != null && drawn.ContainsKey(go.name)) s += "\n  draws " + drawn[go.name];
+                return s;
+        }
+        return null;
+    }
+}
