@@ -1,7 +1,8 @@
 // The host's part of Unity's editor for the camera helpers, the small components and the editor
 // tools: the scene objects that carry them (where the code names no place, the place their code
-// fits, said at each), and their typed commands: look.
+// fits, said at each), and their typed commands: resize and look.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static partial class Scene
@@ -10,6 +11,8 @@ public static partial class Scene
     static Dictionary<string, string> drawn = new Dictionary<string, string>();
 
     static GameObject RootNamed(string name) { return roots.Find(r => r.name == name); }
+    /// <summary>The screen's width against a 4:3 screen of its height, as MooCamPosHorz reckons it.</summary>
+    static float Aspect43() { return Screen.width * 3f / 4f / Screen.height; }
 
     static void BuildHelpers()
     {
@@ -22,6 +25,22 @@ public static partial class Scene
         RootNamed("MinimapCamera").AddComponent<Foggy>().enableFog = false;
         drawn.Clear();
         Engine.drawing = cam => drawn[cam.name] = "trees " + (p.mainTerrain.drawTreesAndFoliage ? "on" : "off") + ", shadows " + p.light_high.shadows;
+
+        // The on-screen controls keep their place across screen shapes (MooCamPosHorz, from where
+        // they lie on this one); behind them a backdrop, turned a quarter so that its height spans
+        // the screen's width, keeps the screen's ratio (FixRatio); over them the touch readout that
+        // MooClick resets (LastTouch).
+        foreach (Component c in RootNamed("ControlHandler").GetComponentsInChildren<Component>(true).Where(c => c is MooClick || c is UIJoystick))
+            c.gameObject.AddComponent<MooCamPosHorz>().horzVal = c.transform.localPosition.x / Aspect43();
+        Transform ui = RootNamed("MooCam").transform;
+        GameObject backdrop = Make("backdrop", ui);
+        backdrop.transform.localPosition = new Vector3(0, 0, 20);
+        backdrop.transform.localEulerAngles = new Vector3(0, 0, 90);
+        backdrop.transform.localScale = new Vector3(10, 10, 1);
+        backdrop.AddComponent<FixRatio>();
+        GameObject touch = Make("LastTouch", ui);
+        touch.AddComponent<GUIText>();
+        touch.AddComponent<LastTouch>();
     }
 
     /// <summary>The helpers' typed commands; null for any other command.</summary>
@@ -29,6 +48,11 @@ public static partial class Scene
     {
         switch (w[0].ToLower())
         {
+            case "resize":
+                Screen.width = int.Parse(w[1]);
+                Screen.height = int.Parse(w[2]);
+                Host.Frames(10);
+                return "screen " + Screen.width + "x" + Screen.height;
             case "look":
                 GameObject go = GameObject.Find(w[1]);
                 if (go == null) return "nothing called '" + w[1] + "' in the scene";

@@ -48,6 +48,7 @@ namespace UnityEngine
             fixedAccumulator = 0;
             Time.Reset();
             Input.Reset();
+            Screen.width = 800; Screen.height = 480;
             Resources.assets.Clear();
         }
 
