@@ -41,6 +41,29 @@ public static partial class Scene
         GameObject touch = Make("LastTouch", ui);
         touch.AddComponent<GUIText>();
         touch.AddComponent<LastTouch>();
+
+        // A fly-through (FlyCam) round a loop of waypoints over the level (WaypointCam, at the
+        // loop's middle), whose camera looks at that middle (LookAtTarget).
+        GameObject loop = Root("WaypointCam");
+        loop.transform.position = new Vector3(0, groundHeight, 120);
+        loop.AddComponent<WaypointCam>();
+        Vector3[] points = { new Vector3(0, 40, 60), new Vector3(60, 40, 120), new Vector3(0, 40, 180), new Vector3(-60, 40, 120) };
+        for (int i = 0; i < points.Length; i++) Make("waypoint" + (i + 1), loop.transform).transform.position = points[i];
+        GameObject fly = Root("FlyCam");
+        fly.transform.position = points[0];
+        fly.AddComponent<FlyCam>();
+        GameObject flyView = Make("flyView", fly.transform);
+        flyView.AddComponent<Camera>();
+        flyView.AddComponent<LookAtTarget>().target = loop.transform;
+
+        // The free-play mission starters' titles take the player's camera's turn (CopyCat), so
+        // that they read flat on the screen as the info panel turns to it.
+        Transform view = RootNamed("CAM_Main").transform;
+        foreach (GameObject s in roots.Where(r => r.GetComponent<MissionStarter>() != null))
+        {
+            s.transform.Find("texte").gameObject.AddComponent<CopyCat>().target = view;
+            s.transform.Find("texte (1)").gameObject.AddComponent<CopyCat>().target = view;
+        }
     }
 
     /// <summary>The helpers' typed commands; null for any other command.</summary>

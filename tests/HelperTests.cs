@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -28,6 +29,15 @@ public class HelperTests : GameTest
     }
 
     [Fact]
+    public void FreePlayStarterTitlesTakeTheCamerasTurn()
+    {
+        Save("doneTutorial_2", 1);
+        Do("tap play");
+        Do("wait 3s");
+        Assert.True(Vector3.Angle(GameObject.Find("missionstarter_1/texte").transform.forward, Camera.main.transform.forward) < 3);
+    }
+
+    [Fact]
     public void TouchReadoutListsTheFingerThenCountsFramesSinceTheControlWasTouched()
     {
         LoadTutorial();
@@ -44,6 +54,23 @@ public class HelperTests : GameTest
     {
         Assert.Contains("draws trees off, shadows None", Do("look MinimapCamera"));
         Assert.Contains("draws trees on, shadows Soft", Do("look CAM_Main"));
+    }
+
+    [Fact]
+    public void FlyCamFliesRoundItsWaypointsLookingAtTheirMiddle()
+    {
+        Transform fly = GameObject.Find("FlyCam").transform;
+        float[] nearest = WaypointCam.waypoints.Select(w => float.MaxValue).ToArray();
+        for (int t = 0; t < 100; t++)
+        {
+            Do("wait 0.4s");
+            for (int i = 0; i < nearest.Length; i++)
+                nearest[i] = Mathf.Min(nearest[i], Vector3.Distance(fly.position, WaypointCam.waypoints[i].position));
+        }
+        Assert.Equal(4, nearest.Length);
+        Assert.All(nearest, d => Assert.True(d < 15, "passed no nearer than " + d));
+        Transform view = fly.Find("flyView");
+        Assert.True(Vector3.Angle(view.forward, GameObject.Find("WaypointCam").transform.position - view.position) < 5);
     }
 
     [Fact]
