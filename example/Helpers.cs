@@ -1,6 +1,6 @@
 // The host's part of Unity's editor for the camera helpers, the small components and the editor
 // tools: the scene objects that carry them (where the code names no place, the place their code
-// fits, said at each), and their typed commands: resize and look.
+// fits, said at each), and their typed commands: resize, look and detail.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -64,6 +64,10 @@ public static partial class Scene
             s.transform.Find("texte").gameObject.AddComponent<CopyCat>().target = view;
             s.transform.Find("texte (1)").gameObject.AddComponent<CopyCat>().target = view;
         }
+
+        // The last level-passed screen, whose code has no buttons, starts the game's scene anew.
+        Button("restart", RootNamed("MooManager").transform.Find("moo_levelpassed_last")).gameObject
+            .AddComponent<LoadLevelOnClick>().levelName = "main";
     }
 
     /// <summary>The helpers' typed commands; null for any other command.</summary>
@@ -84,6 +88,9 @@ public static partial class Scene
                 if (go.GetComponent<GUIText>() != null) s += "\n  text: " + go.GetComponent<GUIText>().text.TrimEnd().Replace("\n", " / ");
                 if (go.GetComponent<Camera>() != null && drawn.ContainsKey(go.name)) s += "\n  draws " + drawn[go.name];
                 return s;
+            case "detail":
+                Moo_Detect.setQuality(int.Parse(w[1]));
+                return "detail level " + Moo_Detect.detailLevel;
         }
         return null;
     }

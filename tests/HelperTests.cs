@@ -74,6 +74,34 @@ public class HelperTests : GameTest
     }
 
     [Fact]
+    public void ShakeOfThePhoneFiresOnceAndASteadyTiltDoesNot()
+    {
+        Do("tilt 0.5 0");
+        Do("wait 2s");
+        Assert.False(ControlHandler.launchButtonPushed());
+        Do("tilt 1.5 0");
+        Do("wait 1");
+        Assert.True(ControlHandler.launchButtonPushed());
+        Assert.False(ControlHandler.launchButtonPushed());
+        Assert.Contains("log: Shake event!", Do("screen"));
+    }
+
+    [Fact]
+    public void DetailLevelPicksTheHighOrLowMesh()
+    {
+        GameObject fence = new GameObject("fence");
+        fence.AddComponent<MeshFilter>();
+        FenceCollider f = fence.AddComponent<FenceCollider>();
+        f.highDetailMesh = new Mesh();
+        f.lowDetailMesh = new Mesh();
+        Do("wait 1");
+        Assert.Equal("detail level 1", Do("detail 1"));
+        Assert.Same(f.lowDetailMesh, fence.GetComponent<MeshFilter>().sharedMesh);
+        Do("detail 0");
+        Assert.Same(f.highDetailMesh, fence.GetComponent<MeshFilter>().sharedMesh);
+    }
+
+    [Fact]
     public void ControlTapClicksOnceAndASecondTapWithinItsCooldownIsIgnored()
     {
         LoadTutorial();
@@ -81,5 +109,13 @@ public class HelperTests : GameTest
         Assert.Contains("camera: Pilot", Do("tap camButton"));
         Do("wait 1s");
         Assert.DoesNotContain("camera: Pilot", Do("tap camButton"));
+    }
+
+    [Fact]
+    public void MoreGamesOpensTheLinksUrlAndTheLastScreensRestartLoadsTheScene()
+    {
+        Assert.Contains("> OpenURL " + MoreGamesLink.moreGamesURL, Do("tap moregames"));
+        Do("open moo_levelpassed_last");
+        Assert.Contains("log: > LoadScene main", Do("tap restart"));
     }
 }
