@@ -1,7 +1,8 @@
 // The host's part of Unity's editor for the camera helpers, the small components and the editor
 // tools: the scene objects that carry them (where the code names no place, the place their code
-// fits, said at each), and their typed commands: resize, look and detail.
+// fits, said at each), and their typed commands: resize, look, detail and tool.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -91,7 +92,58 @@ public static partial class Scene
             case "detail":
                 Moo_Detect.setQuality(int.Parse(w[1]));
                 return "detail level " + Moo_Detect.detailLevel;
+            case "tool": return Tool(w);
         }
         return null;
     }
+
+    /// <summary>Runs an editor tool once, as the editor would, and tells what it did.</summary>
+    static string Tool(string[] w)
+    {
+        switch (w[1])
+        {
+            case "CreateTerrain":
+                // A TerrainComposer2 area with one terrain area, and the tool with its box ticked.
+                GameObject tc = new GameObject("TerrainComposer2");
+                TerrainComposer2.TC_Area2D area = tc.AddComponent<TerrainComposer2.TC_Area2D>();
+                area.terrainAreas = new[] { Make("TerrainArea", tc.transform).AddComponent<TerrainComposer2.TC_TerrainArea>() };
+                tc.AddComponent<CreateTerrain>().createTerrain = true;
+                Host.Frames(1);
+                return "TerrainArea: " + string.Join(", ", area.terrainAreas[0].GetComponentsInChildren<Terrain>().Select(x => x.name));
+            case "TC_LevelWithTerrain":
+                // Three props in the air behind the start, levelled onto what lies under them.
+                GameObject props = new GameObject("props");
+                for (int i = 1; i <= 3; i++) Make("prop" + i, props.transform).transform.position = new Vector3(10 * i, 20 * i, -20);
+                props.AddComponent<TC_LevelWithTerrain>().levelChildren = true;
+                Host.Frames(1);
+                return string.Join("\n", props.transform.Cast<Transform>().Select(c => c.name + ": at " + c.position));
+            case "MeshBounds":
+                GameObject mesh = new GameObject("terrain_mesh");
+                mesh.transform.localScale = new Vector3(2, 1, 3);
+                mesh.AddComponent<MeshFilter>();
+                mesh.AddComponent<MeshBounds>();
+                Host.Frames(1);
+                return "terrain_mesh: bounds size " + mesh.GetComponent<MeshFilter>().sharedMesh.bounds.size;
+            case "MeshCore_Settings":
+                // The editor's records of a mesh part; updateSubMeshes is what the editor runs on them.
+                GameObject part = new GameObject("mesh_part");
+                MeshCore_Settings settings = part.AddComponent<MeshCore_Settings>();
+                Meshcore_Position position = part.AddComponent<Meshcore_Position>();
+                settings.updateSubMeshes();
+                return string.Format("mesh_part: originalName {0}, originalTag {1}, isProcessed {2}; originalLocalPosition {3}, wasSet {4}",
+                    settings.originalName, settings.originalTag, settings.isProcessed, position.originalLocalPosition, position.wasSet);
+            case "Min":
+                // An inspector field marked [Min(MIN)] takes the typed VALUE, as a float and as an int.
+                MinAttribute min = new MinAttribute(Number(w[2]));
+                return string.Format("Min({0}): {1} -> {2}, int {3} -> {4}", w[2], w[3], min.GetValue(Number(w[3])), (int)Number(w[3]), min.GetValue((int)Number(w[3])));
+            case "Triangulate":
+                // The outline's x y pairs, triangulated.
+                Vector3[] outline = Enumerable.Range(0, (w.Length - 2) / 2).Select(i => new Vector3(Number(w[2 + 2 * i]), Number(w[3 + 2 * i]), 0)).ToArray();
+                int[] tris = PrinoDex.Utilities.Triangulate.Edge(outline);
+                return "triangles: " + string.Join(" | ", Enumerable.Range(0, tris.Length / 3).Select(i => tris[3 * i] + " " + tris[3 * i + 1] + " " + tris[3 * i + 2]));
+        }
+        return "no tool '" + w[1] + "' (CreateTerrain, TC_LevelWithTerrain, MeshBounds, MeshCore_Settings, Min, Triangulate)";
+    }
+
+    static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 }

@@ -146,7 +146,7 @@ public static class Host
                 case "quit": quit = true; return "";
                 default: return Scene.Command(w) ?? "unknown command '" + w[0] + "' (type help)";
                 case "help":
-                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | resize W H | look NAME | detail N | quit";
+                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | resize W H | look NAME | detail N | tool NAME ... | quit";
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)

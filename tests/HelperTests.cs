@@ -118,4 +118,33 @@ public class HelperTests : GameTest
         Do("open moo_levelpassed_last");
         Assert.Contains("log: > LoadScene main", Do("tap restart"));
     }
+
+    [Fact]
+    public void TerrainToolsCreateTerrainsLevelPropsOntoTheGroundAndWidenMeshBounds()
+    {
+        Assert.Equal("TerrainArea: Terrain", Do("tool CreateTerrain"));
+        LoadTutorial();
+        Assert.Equal("prop1: at (10.0, 4.0, -20.0)\nprop2: at (20.0, 4.0, -20.0)\nprop3: at (30.0, 4.0, -20.0)", Do("tool TC_LevelWithTerrain"));
+        Assert.Equal("terrain_mesh: bounds size (20.0, 4800.0, 30.0)", Do("tool MeshBounds"));
+    }
+
+    [Fact]
+    public void MinClampsFloatsAndIntsGoThroughFloatAndTruncate()
+    {
+        Assert.Equal("Min(0): -2.5 -> 0, int -2 -> 0", Do("tool Min 0 -2.5"));
+        Assert.Equal("Min(1.5): 1 -> 1.5, int 1 -> 1", Do("tool Min 1.5 1"));
+    }
+
+    [Fact]
+    public void TriangulateSplitsSquareAndConcaveOutlinesAndNeedsThreePoints()
+    {
+        Assert.Equal("triangles: 3 2 1 | 1 0 3", Do("tool Triangulate 0 0 1 0 1 1 0 1"));
+        // An L (area 3) with its inner corner at (1,1): the triangles cover it once, none over the notch.
+        float[] x = { 0, 2, 2, 1, 1, 0 }, y = { 0, 0, 1, 1, 2, 2 };
+        float area = Do("tool Triangulate 0 0 2 0 2 1 1 1 1 2 0 2").Substring(11).Split('|')
+            .Select(t => t.Trim().Split(' ').Select(int.Parse).ToArray())
+            .Sum(t => Mathf.Abs((x[t[1]] - x[t[0]]) * (y[t[2]] - y[t[0]]) - (x[t[2]] - x[t[0]]) * (y[t[1]] - y[t[0]])) / 2);
+        Assert.Equal(3f, area);
+        Assert.Equal("triangles: ", Do("tool Triangulate 0 0 1 0"));
+    }
 }

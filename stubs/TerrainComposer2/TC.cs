@@ -1,13 +1,17 @@
-// Stand-in for TerrainComposer2: the area that builds the level's terrains. Building terrain is
-// the editor tool's work; here CreateTerrains only counts that it was asked.
+// Stand-in for TerrainComposer2: the area that builds the level's terrains. CreateTerrains adds a
+// blank Terrain object under its terrain area, as the real tool adds each terrain it builds.
 using UnityEngine;
 
 namespace TerrainComposer2
 {
     public class TC_TerrainArea : MonoBehaviour
     {
-        public int createdCount;
-        public void CreateTerrains() { createdCount++; }
+        public void CreateTerrains()
+        {
+            GameObject terrain = new GameObject("Terrain");
+            terrain.transform.SetParent(transform, false);
+            terrain.AddComponent<Terrain>();
+        }
     }
     public class TC_Area2D : MonoBehaviour
     {
