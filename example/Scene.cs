@@ -71,6 +71,7 @@ public static partial class Scene
         BuildHud();
         BuildControls();
         BuildMenus();
+        BuildHelpers();
 
         foreach (GameObject r in roots) r.SetActive(true);
     }
