@@ -231,6 +231,7 @@ public static class Host
             s.AppendLine(string.Format("gauges: altimeter {0:0}°, velo {1:0}°", Needle(MeshAltimeter.self.needleHolder), Needle(MeshVelo.self.needleHolder)));
             if (MooHud.self.fuel_quad.activeInHierarchy) s.AppendLine(string.Format("fuel: {0:0%}", FuelBar.self.mySlider.value));
             s.AppendLine(("camera: " + Plain(ControlHandler.self.camText.text).Replace("Camera:\n", "") + " at ").Replace("  ", " ") + CameraFollow2D.self.transform.position);
+            s.AppendLine(Plain(Scene.WorldScreen()));
         }
         for (int i = 0, n; i < log.Count; i += n)
         {
@@ -242,7 +243,7 @@ public static class Host
     }
 
     /// <summary>A gauge's needle turn in degrees, -180..180.</summary>
-    static float Needle(GameObject needle)
+    public static float Needle(GameObject needle)
     {
         float z = needle.transform.localEulerAngles.z;
         return z > 180 ? z - 360 : z;

@@ -69,6 +69,7 @@ public static partial class Scene
         BuildHud();
         BuildControls();
         BuildMenus();
+        BuildWorld();
 
         foreach (GameObject r in roots) r.SetActive(true);
     }

@@ -292,9 +292,11 @@ public class LevelManager : MonoBehaviour {
 		//now we can do missions!
 		if (isFreeplay) {
 			MissionStarter.showRegularMissions();
+			CollectableManager.spawnRegularPickups();
 		}
 		else {
 			MissionStarter.hideRegularMissions();
+			CollectableManager.hideAllPickups();
 		}
 	}
 	

@@ -1,0 +1,60 @@
+// The host's part of Unity's editor: the world that every level is flown over (its packages),
+// built in code with blank art; and the lines of the screen print that show it.
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scene
+{
+    static GameObject world;
+
+    /// <summary>
+    /// The world, in the main scene as the code keeps it (a package's model and the counts outlive
+    /// a level, and the pickups are hidden in every level but free play). Its course lies ahead of
+    /// the start along +z, beyond the tutorial's exit: two packages, and a third aside.
+    /// </summary>
+    static void BuildWorld()
+    {
+        world = Root("World");
+        world.AddComponent<CollectableManager>();
+        for (int g = 0; g < CollectableManager.numTypes; g++)
+            foreach (string state in new[] { "_new", "_collected" })
+                Prefab("package_" + g + state, go => go.AddComponent<MeshRenderer>());
+        Package("package1", 0, new Vector3(0, groundHeight, 160));
+        Package("package2", 1, new Vector3(0, groundHeight, 200));
+        Package("package3", 0, new Vector3(60, groundHeight, 400));
+    }
+
+    /// <summary>A package: a trigger box around the height the plane flies at.</summary>
+    static Collectable Package(string name, int group, Vector3 position)
+    {
+        Collectable c = Prop<Collectable>(name, position);
+        c.myName = name;
+        c.myGroup = group;
+        BoxCollider box = c.gameObject.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(8, 12, 8);
+        return c;
+    }
+
+    static T Prop<T>(string name, Vector3 position) where T : Component
+    {
+        GameObject go = Make(name, world.transform);
+        go.transform.position = position;
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>The radar, packages and pool, as the screen print shows them in play.</summary>
+    public static string WorldScreen()
+    {
+        IEnumerable<int> groups = Enumerable.Range(0, CollectableManager.numTypes).Where(g => CollectableManager.getMaxCache(g) > 0);
+        return "radar: blips " + List(MeshRadar.targetList.Where(t => t != null).Select(t => t.name))
+            + "; needle " + (MeshRadar.self.needleBit.transform.localScale.x > 0 ? Host.Needle(MeshRadar.self.needleBit).ToString("0") + "°" : "off")
+            + "\npackages: " + List(groups.Select(g => CollectableManager.nameForCollectableType(g) + " " + CollectableManager.getCollCache(g) + " of " + CollectableManager.getMaxCache(g)), ", ")
+            + "\npool: kept " + List(PoolManager.pooledNames.Where((n, i) => PoolManager.pooledObjects[i].Count > 0)) + "; puffs out " + UnityEngine.Object.FindObjectsOfType<Puff>().Length;
+    }
+    static string List(IEnumerable<string> items, string separator = " ")
+    {
+        return items.Any() ? string.Join(separator, items) : "none";
+    }
+}
