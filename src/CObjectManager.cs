@@ -3,10 +3,10 @@
  * step shows, hides and ticks those cells around the camera-follow target. registerObject builds
  * the cells lazily and places each object by its position, and moveObject re-files it. FixedUpdate
  * records the player position and ticks always-enabled objects. It then marks the cells wanted
- * this step, refills their timers and counts the others down. Only cells whose on/off state flips,
- * or every cell after a refresh request, go through enableGrid. Static helpers also reset
- * lane-changing traffic, change quality, restore or destroy flagged objects and find the nearest
- * pickup.
+ * this step, refills their timers and counts the others down. Wanted cells go through enableGrid
+ * every step, which ticks their moving objects; the others only when their on/off state flips or
+ * after a refresh request. Static helpers also reset lane-changing traffic, change quality,
+ * restore or destroy flagged objects and find the nearest pickup.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -365,7 +365,7 @@ public class CObjectManager : MonoBehaviour
 				{
 					forceChange = true;
 				}
-				if (forceChange)
+				if (enable || forceChange)
 				{
 					// The enable flag doubles as doTick, so cells being hidden are not ticked.
 					enableGrid(i, enable, enable, forceChange);

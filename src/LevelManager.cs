@@ -415,6 +415,7 @@ public class LevelManager : MonoBehaviour {
 		
 		MeshRadar.clearTargets();
 		MeshRadar.clearTargets();
+		CObjectManager.RestoreStuff();
 
 		
 		CameraFollow2D.self.menumode = true;

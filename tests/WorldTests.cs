@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The world that the levels are flown over: packages, pool and radar.</summary>
+/// <summary>The world that the levels are flown over: packages, pool, culling and radar.</summary>
 public class WorldTests : GameTest
 {
     /// <summary>Opens free play, the tutorial being done.</summary>
@@ -71,6 +71,33 @@ public class WorldTests : GameTest
         Do("wait 2s");
         Assert.Contains("puffs out 0", Do("screen"));
         Assert.All(PoolManager.pooledObjects, pool => Assert.Single(pool));
+    }
+
+    [Fact]
+    public void PropsNearTheCameraAreShownAndTickedFarOnesHiddenAndWhatFellIsPutBackOnReset()
+    {
+        FreePlay();
+        Do("wait 3s");
+        Assert.Contains("props shown: crate; hidden: barn coin tower sign fence tree", Do("screen"));
+        Assert.Contains("props shown: barn coin tower sign fence (down) tree (down); hidden: crate", FlyAhead("30s"));
+        Transform coin = GameObject.Find("coin").transform;
+        Vector3 bob = coin.position;
+        Do("wait 5");
+        Assert.NotEqual(bob, coin.position);
+
+        // Into the lake to the west, then retry.
+        Do("release joystick");
+        Do("hold btnRotLeft");
+        Do("wait 2s");
+        Do("release btnRotLeft");
+        Do("stick joystick 0 1");
+        Do("wait 14s");
+        Do("release joystick");
+        Do("stick throttleStick 0 -1");
+        Do("wait 8s");
+        Do("tap retry");
+        Do("wait 3s");
+        Assert.DoesNotContain("(down)", Do("screen"));
     }
 
     [Fact]
