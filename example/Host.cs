@@ -143,9 +143,15 @@ public static class Host
                     list.value = w[1];
                     Frames(10);
                     return Screen();
+                case "minimap":
+                    if (w[1] == "in") MinimapManager.Instance.ZoomIn();
+                    else if (w[1] == "out") MinimapManager.Instance.ZoomOut();
+                    else MinimapManager.Instance.CreateMarker(MinimapManager.MarkerType.Waypoint, new Vector3(float.Parse(w[1]), 0, float.Parse(w[2])));
+                    Frames(10);
+                    return Screen();
                 case "quit": quit = true; return "";
                 case "help":
-                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | quit";
+                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | minimap in | minimap out | minimap X Z | wait N | wait Ns | screen | quit";
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)

@@ -1,6 +1,7 @@
 // The host's part of Unity's editor: the world that every level is flown over (packages, props,
-// a fence and a tree, culled by distance), built in code with blank art; and the lines of the
-// screen print that show it.
+// a fence and a tree, culled by distance) and the minimap, built in code with blank art; and the
+// lines of the screen print that show them.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -34,6 +35,12 @@ public static partial class Scene
         Prop<DistanceObjectMini>("sign", new Vector3(-10, groundHeight, 300));
         Fence("fence", 180, new Vector3(8, 8, 0.5f));
         Fence("tree", 230, new Vector3(2, 24, 2)).isTree = true;
+
+        GameObject minimap = Root("MinimapManager");
+        MinimapManager m = minimap.AddComponent<MinimapManager>();
+        m.MinimapContainer = Make("MinimapContainer", minimap.transform);
+        m.IconTemplate = Engine.BuildAsset("marker", go => go.AddComponent<UISprite>());
+        m.MarkerSpriteNames = new List<string>(Enum.GetNames(typeof(MinimapManager.MarkerSprites)));
     }
 
     /// <summary>A package: a trigger box around the height the plane flies at.</summary>
@@ -65,17 +72,20 @@ public static partial class Scene
         return go.AddComponent<T>();
     }
 
-    /// <summary>The radar, props, packages and pool, as the screen print shows them in play.</summary>
+    /// <summary>The radar, props, packages, pool and minimap, as the screen print shows them in play.</summary>
     public static string WorldScreen()
     {
         var props = world.GetComponentsInChildren<Component>(true).Where(c => c is CObject || c is DistanceObject || c is DistanceObjectMini)
             .Select(c => (shown: c is CObject o ? o.currentlyEnabled : c.gameObject.activeSelf, name: c.name + (c is FenceCollider f && f.isFalling ? " (down)" : "")));
         IEnumerable<int> groups = Enumerable.Range(0, CollectableManager.numTypes).Where(g => CollectableManager.getMaxCache(g) > 0);
+        Transform minimap = MinimapCamera.Instance.transform;
         return "radar: blips " + List(MeshRadar.targetList.Where(t => t != null).Select(t => t.name))
             + "; needle " + (MeshRadar.self.needleBit.transform.localScale.x > 0 ? Host.Needle(MeshRadar.self.needleBit).ToString("0") + "°" : "off")
             + "\nprops shown: " + List(props.Where(p => p.shown).Select(p => p.name)) + "; hidden: " + List(props.Where(p => !p.shown).Select(p => p.name))
             + "\npackages: " + List(groups.Select(g => CollectableManager.nameForCollectableType(g) + " " + CollectableManager.getCollCache(g) + " of " + CollectableManager.getMaxCache(g)), ", ")
-            + "\npool: kept " + List(PoolManager.pooledNames.Where((n, i) => PoolManager.pooledObjects[i].Count > 0)) + "; puffs out " + UnityEngine.Object.FindObjectsOfType<Puff>().Length;
+            + "\npool: kept " + List(PoolManager.pooledNames.Where((n, i) => PoolManager.pooledObjects[i].Count > 0)) + "; puffs out " + UnityEngine.Object.FindObjectsOfType<Puff>().Length
+            + "\nminimap: over " + minimap.position + string.Format(", size {0:0.0}; markers shown: ", MinimapCamera.Instance.SelfCamera.orthographicSize)
+            + List(MinimapManager.Instance.MinimapContainer.GetComponentsInChildren<UISprite>().Select(u => string.Format("({0:0}, {1:0})", u.transform.localPosition.x, u.transform.localPosition.y)));
     }
     static string List(IEnumerable<string> items, string separator = " ")
     {

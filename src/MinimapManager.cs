@@ -247,10 +247,10 @@ public class MinimapManager : MonoBehaviour
 				
 				bool IsOutside = Dist >= MaxMapRadius;
 				
-				// Markers inside the radius are hidden unless AlwaysVisible is set. Outside ones
-				// are shown only when AlwaysVisible, which also clamps them to the rim and uses
-				// the off-screen sprite and scale.
-				if(IsOutside || Data.AlwaysVisible)
+				// Markers inside the radius are shown. Outside ones are shown only when
+				// AlwaysVisible, which also clamps them to the rim and uses the off-screen sprite
+				// and scale.
+				if(!IsOutside || Data.AlwaysVisible)
 				{
 					bool DrawOutside = Data.AlwaysVisible && IsOutside;
 					
@@ -317,8 +317,8 @@ public class MinimapManager : MonoBehaviour
 	{
 		float zoomDiff = 0.5f;
 
-		// Steps of 0.5 from 0.488 can go up to 3.488 and down to about -0.012; a zero or negative
-		// zoom breaks the distance division and the camera size.
+		// Steps of 0.5 from 0.488 can go up to 3.488, and zooming in stops above 0.24: a zero or
+		// negative zoom would break the distance division and the camera size.
 		if (ZoomLevel < 3f) {
 			ZoomLevel += zoomDiff;
 		}
@@ -327,7 +327,7 @@ public class MinimapManager : MonoBehaviour
 	public void ZoomIn()
 	{
 		float zoomDiff = 0.5f;
-		if (ZoomLevel > 0.24f) {
+		if (ZoomLevel - zoomDiff > 0.24f) {
 			ZoomLevel -= zoomDiff;
 		}
 	}

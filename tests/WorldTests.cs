@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The world that the levels are flown over: packages, pool, culling and radar.</summary>
+/// <summary>The world that the levels are flown over: packages, pool, culling, radar and minimap.</summary>
 public class WorldTests : GameTest
 {
     /// <summary>Opens free play, the tutorial being done.</summary>
@@ -118,5 +118,20 @@ public class WorldTests : GameTest
         Do("wait 3s");
         Assert.Empty(MeshRadar.targetList);
         Assert.Equal(0, MeshRadar.self.blipPanel.transform.childCount);
+    }
+
+    [Fact]
+    public void MinimapPlacesMarkersZoomsAndFollowsThePlayer()
+    {
+        FreePlay();
+        Assert.Contains("size 48.8; markers shown: (0, 80)", Do("minimap 0 20"));
+        Assert.Contains("markers shown: (0, 80)", Do("minimap 300 0"));
+        Assert.Contains("size 98.8; markers shown: (0, 39)", Do("minimap out"));
+        Do("minimap in");
+        Assert.Contains("size 48.8; markers shown: (0, 80)", Do("minimap in"));
+        FlyAhead("7s");
+        Vector3 plane = Motorcycle_Controller.self.transform.position;
+        Assert.Equal(plane + Vector3.up * 100, MinimapCamera.Instance.transform.position);
+        Assert.Matches(@"markers shown: \(0, -\d+\)", Do("screen"));
     }
 }
