@@ -143,10 +143,16 @@ public static class Host
                     list.value = w[1];
                     Frames(10);
                     return Screen();
+                case "minimap":
+                    if (w[1] == "in") MinimapManager.Instance.ZoomIn();
+                    else if (w[1] == "out") MinimapManager.Instance.ZoomOut();
+                    else MinimapManager.Instance.CreateMarker(MinimapManager.MarkerType.Waypoint, new Vector3(float.Parse(w[1]), 0, float.Parse(w[2])));
+                    Frames(10);
+                    return Screen();
                 case "quit": quit = true; return "";
                 default: return Scene.Command(w) ?? "unknown command '" + w[0] + "' (type help)";
                 case "help":
-                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | wait N | wait Ns | screen | resize W H | look NAME | detail N | tool NAME ... | quit";
+                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | minimap in | minimap out | minimap X Z | wait N | wait Ns | screen | resize W H | look NAME | detail N | tool NAME ... | quit";
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -231,6 +237,7 @@ public static class Host
             s.AppendLine(string.Format("gauges: altimeter {0:0}°, velo {1:0}°", Needle(MeshAltimeter.self.needleHolder), Needle(MeshVelo.self.needleHolder)));
             if (MooHud.self.fuel_quad.activeInHierarchy) s.AppendLine(string.Format("fuel: {0:0%}", FuelBar.self.mySlider.value));
             s.AppendLine(("camera: " + Plain(ControlHandler.self.camText.text).Replace("Camera:\n", "") + " at ").Replace("  ", " ") + CameraFollow2D.self.transform.position);
+            s.AppendLine(Plain(Scene.WorldScreen()));
         }
         for (int i = 0, n; i < log.Count; i += n)
         {
@@ -242,7 +249,7 @@ public static class Host
     }
 
     /// <summary>A gauge's needle turn in degrees, -180..180.</summary>
-    static float Needle(GameObject needle)
+    public static float Needle(GameObject needle)
     {
         float z = needle.transform.localEulerAngles.z;
         return z > 180 ? z - 360 : z;

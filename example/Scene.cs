@@ -72,6 +72,7 @@ public static partial class Scene
         BuildControls();
         BuildMenus();
         BuildHelpers();
+        BuildWorld();
 
         foreach (GameObject r in roots) r.SetActive(true);
     }

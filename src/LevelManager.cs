@@ -292,9 +292,11 @@ public class LevelManager : MonoBehaviour {
 		//now we can do missions!
 		if (isFreeplay) {
 			MissionStarter.showRegularMissions();
+			CollectableManager.spawnRegularPickups();
 		}
 		else {
 			MissionStarter.hideRegularMissions();
+			CollectableManager.hideAllPickups();
 		}
 	}
 	
@@ -413,6 +415,7 @@ public class LevelManager : MonoBehaviour {
 		
 		MeshRadar.clearTargets();
 		MeshRadar.clearTargets();
+		CObjectManager.RestoreStuff();
 
 		
 		CameraFollow2D.self.menumode = true;
