@@ -94,14 +94,16 @@ public static class Host
         if (w.Length == 0) return "";
         try
         {
+            // The on-screen control that the command names, if it names one.
+            Component control = w.Length > 1 ? Control(w[1]) : null;
             switch (w[0].ToLower())
             {
                 case "tap":
-                    if (Control(w[1]) is MooClick)
+                    if (control is MooClick)
                     {
-                        Finger(Control(w[1]), true);
+                        Finger(control, true);
                         Frames(2);
-                        Finger(Control(w[1]), false);
+                        Finger(control, false);
                     }
                     else if (!Tap(w[1])) return "no button '" + w[1] + "' on the screen";
                     Frames(10);
@@ -113,15 +115,15 @@ public static class Host
                     Frames(9);
                     return Screen();
                 case "hold":
-                    if (Control(w[1]) != null) Finger(Control(w[1]), true);
+                    if (control != null) Finger(control, true);
                     else Input.SetKey(Key(w[1]), true);
                     return "";
                 case "release":
-                    if (Control(w[1]) != null) Finger(Control(w[1]), false);
+                    if (control != null) Finger(control, false);
                     else Input.SetKey(Key(w[1]), false);
                     return "";
                 case "stick":
-                    UIJoystick stick = Control(w[1]) as UIJoystick;
+                    UIJoystick stick = control as UIJoystick;
                     if (stick == null) return "no stick '" + w[1] + "' (joystick, throttleStick)";
                     Finger(stick, true);
                     stick.gameObject.SendMessage("OnDrag", new Vector2((float.Parse(w[2]) - stick.posx) * stick.radius,
