@@ -136,7 +136,8 @@ public static class Host
                     return "";
                 case "screen": return Screen();
                 case "open":
-                    MooManager.show(w[1]);
+                    if (w[1] == "ingamepanel") MooHud.showIngamePanel();
+                    else MooManager.show(w[1]);
                     Frames(10);
                     return Screen();
                 case "pick":
@@ -154,7 +155,7 @@ public static class Host
                 case "quit": quit = true; return "";
                 default: return Scene.Command(w) ?? "unknown command '" + w[0] + "' (type help)";
                 case "help":
-                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | minimap in | minimap out | minimap X Z | wait N | wait Ns | screen | resize W H | look NAME | detail N | tool NAME ... | quit";
+                    return "tap BUTTON | key KEY | hold KEY | release KEY | hold CONTROL | release CONTROL | stick STICK X Y | axis NAME VALUE | tilt X Y | pick ITEM | open SCREEN | open ingamepanel | minimap in | minimap out | minimap X Z | wait N | wait Ns | screen | resize W H | look NAME | detail N | tool NAME ... | quit";
             }
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
@@ -221,6 +222,9 @@ public static class Host
             s.AppendLine("  buttons: " + string.Join(" ", menu.GetComponentsInChildren<MooButton>().Select(b => b.myString)));
         }
         if (Persistent.self != null && Persistent.self.fakePlane.activeInHierarchy) s.AppendLine("backdrop: planes shown");
+        if (MooHud.self != null && MooHud.self.ingamePanel.activeInHierarchy)
+            s.AppendLine("ingamepanel: " + string.Join(", ", MooHud.self.ingamePanel.GetComponentsInChildren<MooLevelButton>()
+                .Select(b => b.myString + " " + string.Join(" ", b.GetComponentsInChildren<UILabel>().Select(l => Plain(l.text)).Where(t => t != "")))));
         if (MooHud.self != null && MooHud.self.topText.gameObject.activeInHierarchy && MooHud.self.topText.text != "")
             s.AppendLine("hud: " + Plain(MooHud.self.topText.text));
         if (Persistent.toastText != "") s.AppendLine("toast: " + Plain(Persistent.toastText));

@@ -151,6 +151,30 @@ public static partial class Scene
         altimeter.needleHolder = Make("needleHolder", altimeter.transform);
         MeshVelo velo = Make("velo", hud.transform).AddComponent<MeshVelo>();
         velo.needleHolder = Make("needleHolder", velo.transform);
+        // The in-game level panel, hidden until shown: its buttons open the hangar.
+        h.ingamePanel = Make("ingamePanel", hud.transform);
+        LevelButtons(h.ingamePanel.transform, true);
+        h.ingamePanel.SetActive(false);
+    }
+
+    /// <summary>The 20 level buttons of a world; those of the in-game panel open the hangar.</summary>
+    static void LevelButtons(Transform parent, bool hideIngamePanel)
+    {
+        for (int i = 0; i < 20; i++)
+        {
+            // Shown one-based, as the button's own title is: level1 is myID 0.
+            GameObject go = Make("level" + (i + 1), parent);
+            go.AddComponent<BoxCollider>();
+            MooLevelButton b = go.AddComponent<MooLevelButton>();
+            b.myID = i;
+            b.myString = go.name;
+            b.hideIngamePanel = hideIngamePanel;
+            b.text_title = Text("title", go.transform);
+            b.text_locked = Text("locked", go.transform);
+            b.sub_enabled = Make("enabled", go.transform);
+            b.sub_disabled = Make("disabled", go.transform);
+            b.sub_star = Make("star", go.transform);
+        }
     }
 
     static void BuildControls()
@@ -205,20 +229,7 @@ public static partial class Scene
         Moo_LevelSelectSimple select = Menu<Moo_LevelSelectSimple>(m, "moo_levelselectsimple",
             "back", "debug", "reset", "noarrows", "jeep", "sandbox", "freeplay", "goright", "goleft");
         select.midThing = Make("midThing", select.transform);
-        for (int i = 0; i < 20; i++)
-        {
-            // Shown one-based, as the button's own title is: level1 is myID 0.
-            GameObject go = Make("level" + (i + 1), select.midThing.transform);
-            go.AddComponent<BoxCollider>();
-            MooLevelButton b = go.AddComponent<MooLevelButton>();
-            b.myID = i;
-            b.myString = go.name;
-            b.text_title = Text("title", go.transform);
-            b.text_locked = Text("locked", go.transform);
-            b.sub_enabled = Make("enabled", go.transform);
-            b.sub_disabled = Make("disabled", go.transform);
-            b.sub_star = Make("star", go.transform);
-        }
+        LevelButtons(select.midThing.transform, false);
 
         Moo_LevelPassed passed = Menu<Moo_LevelPassed>(m, "moo_levelpassed", "nextlevel", "shop");
         passed.shouldCheckNotify = true;

@@ -15,6 +15,7 @@ public class MooHud : MonoBehaviour
 	public GameObject radar_quad;
 	public GameObject velo_quad;
 	public GameObject altimeter_quad;
+	public GameObject ingamePanel;
 
 	public static int gameStuffHidden = 0;
 
@@ -67,6 +68,7 @@ public class MooHud : MonoBehaviour
 		if( self != null )
 		{
 			self.topText.text = string.Empty;
+			lastTopText = string.Empty;
 			hide( self.topText );
 			hide( self.radar_quad );
 			hide( self.velo_quad );
@@ -82,12 +84,12 @@ public class MooHud : MonoBehaviour
 
 	public static void hideIngamePanel()
 	{
-		Debug.Log( "not implemented" );
+		hide( self.ingamePanel );
 	}
 
 	public static void showIngamePanel()
 	{
-		Debug.Log( "not implemented" );
+		show( self.ingamePanel );
 	}
 
 	public static void hide( GameObject o )

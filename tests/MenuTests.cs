@@ -56,13 +56,18 @@ public class MenuTests : GameTest
     [Fact]
     public void InGamePanelLevelButtonFlashesWhenLockedAndOpensTheHangar()
     {
-        LoadTutorial();
-        Do("open moo_levelselectsimple");
-        foreach (MooLevelButton b in Object.FindObjectsOfType<MooLevelButton>()) b.hideIngamePanel = true;
-        Assert.Contains("instructor: 未解锁!", Do("tap level2"));
+        Save("doneTutorial_2", 1);
+        Do("tap play");
+        Do("wait 3s");
+        Assert.Contains("ingamepanel: level1 1, level2 2 未解锁", Do("open ingamepanel"));
+        string locked = Do("tap level2");
+        Assert.Contains("instructor: 未解锁!", locked);
+        Assert.DoesNotContain("ingamepanel:", locked);
+        Assert.True(LevelManager.playing);
+        Do("open ingamepanel");
         Do("tap level1");
         Assert.Equal("moo_vselect", Current());
-        Assert.Equal(0, LevelManager.levelCache);
+        Assert.False(MooHud.self.ingamePanel.activeSelf);
     }
 
     [Fact]
@@ -134,12 +139,14 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void HangarChoosesAircraftAndLoadsTheCachedLevel()
+    public void HangarChoosesAircraftAndLoadsThePanelsLevel()
     {
-        LoadTutorial();
-        // As the in-game panel's level button does before it opens the hangar.
-        LevelManager.levelCache = 3;
-        Do("open moo_vselect");
+        Save("doneTutorial_2", 1);
+        Save("levelMax", 2);
+        Do("tap play");
+        Do("wait 3s");
+        Do("open ingamepanel");
+        Do("tap level3");
         Do("tap prev");
         Assert.Equal(5, AirportManager.selectedAirplaneId);
         Assert.Contains("想要解锁需要完成关卡 19", Do("screen"));
@@ -147,8 +154,11 @@ public class MenuTests : GameTest
         Assert.Equal(0, AirportManager.selectedAirplaneId);
         Do("tap play");
         Assert.Equal("moo_loading", Current());
-        Assert.Equal(3, LevelManager.levelCache);
-        Do("open moo_vselect");
+        Do("wait 3s");
+        Assert.Contains("hud: 任务物体 1 / 1", Do("screen"));
+        Assert.Equal(2, LevelManager.currentLevelID);
+        Do("open ingamepanel");
+        Do("tap level3");
         Do("tap back");
         Assert.Equal("moo_levelselectsimple", Current());
     }

@@ -97,7 +97,9 @@ public class WorldTests : GameTest
         Do("wait 8s");
         Do("tap retry");
         Do("wait 3s");
-        Assert.DoesNotContain("(down)", Do("screen"));
+        string screen = Do("screen");
+        Assert.DoesNotContain("(down)", screen);
+        Assert.Contains("hud: Free Play", screen);
     }
 
     [Fact]

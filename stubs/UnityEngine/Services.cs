@@ -91,7 +91,7 @@ namespace UnityEngine
     /// <summary>A key-value store saved to a text file; tests point `path` at a temporary file.</summary>
     public static class PlayerPrefs
     {
-        public static string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "moo", "playerprefs.txt");
+        public static string path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "moo", "playerprefs.txt");
         static Dictionary<string, string> values;
         static string loadedFrom;
 
