@@ -30,6 +30,14 @@ public abstract class GameTest : System.IDisposable
         Do("tap play");
         Do("wait 3s");
     }
+    /// <summary>Opens free play, the tutorial being done.</summary>
+    protected static void FreePlay()
+    {
+        Save("doneTutorial_2", 1);
+        Do("tap play");
+        Do("wait 3s");
+    }
+
     /// <summary>Opens level id (0-based) from the level select, with every level unlocked, and plays it.</summary>
     protected static void LoadLevel(int id)
     {

@@ -31,9 +31,7 @@ public class HelperTests : GameTest
     [Fact]
     public void FreePlayStarterTitlesTakeTheCamerasTurn()
     {
-        Save("doneTutorial_2", 1);
-        Do("tap play");
-        Do("wait 3s");
+        FreePlay();
         Assert.True(Vector3.Angle(GameObject.Find("missionstarter_1/texte").transform.forward, Camera.main.transform.forward) < 3);
     }
 

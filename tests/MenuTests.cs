@@ -56,9 +56,7 @@ public class MenuTests : GameTest
     [Fact]
     public void InGamePanelLevelButtonFlashesWhenLockedAndOpensTheHangar()
     {
-        Save("doneTutorial_2", 1);
-        Do("tap play");
-        Do("wait 3s");
+        FreePlay();
         Assert.Contains("ingamepanel: level1 1, level2 2 未解锁", Do("open ingamepanel"));
         string locked = Do("tap level2");
         Assert.Contains("instructor: 未解锁!", locked);
@@ -141,10 +139,8 @@ public class MenuTests : GameTest
     [Fact]
     public void HangarChoosesAircraftAndLoadsThePanelsLevel()
     {
-        Save("doneTutorial_2", 1);
         Save("levelMax", 2);
-        Do("tap play");
-        Do("wait 3s");
+        FreePlay();
         Do("open ingamepanel");
         Do("tap level3");
         Do("tap prev");

@@ -142,9 +142,7 @@ public class MissionTests : GameTest
     [Fact]
     public void DriveLevelIsReachedFromFreePlayAndStaysOnTheGround()
     {
-        Save("doneTutorial_2", 1);
-        Do("tap play");
-        Do("wait 3s");
+        FreePlay();
         FlyTo(80);
         Land();
         Assert.Contains("title: 驾驶", Do("screen"));

@@ -148,9 +148,7 @@ public class PlayTests : GameTest
     [Fact]
     public void FreePlayStarterOpensItsBriefAndEmptyFuelOpensFreePlaysBrief()
     {
-        Save("doneTutorial_2", 1);
-        Do("tap play");
-        Do("wait 3s");
+        FreePlay();
         Assert.True(LevelManager.isFreeplay);
         Assert.Contains("fuel: 99%", Do("screen"));
         FlyTo(40);

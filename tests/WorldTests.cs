@@ -4,14 +4,6 @@ using Xunit;
 /// <summary>The world that the levels are flown over: packages, pool, culling, radar and minimap.</summary>
 public class WorldTests : GameTest
 {
-    /// <summary>Opens free play, the tutorial being done.</summary>
-    static void FreePlay()
-    {
-        Save("doneTutorial_2", 1);
-        Do("tap play");
-        Do("wait 3s");
-    }
-
     /// <summary>Takes off, flies ahead (+z, along the world's course) for the given time and prints the screen.</summary>
     static string FlyAhead(string time)
     {
