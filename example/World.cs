@@ -33,7 +33,8 @@ public static partial class Scene
         Prop<CNetworkCoin>("coin", new Vector3(10, groundHeight + 4, 170)).m_spins = true;
         Prop<DistanceObject>("tower", new Vector3(50, groundHeight, 750));
         Prop<DistanceObjectMini>("sign", new Vector3(-10, groundHeight, 300));
-        Fence("fence", 180, new Vector3(8, 8, 0.5f));
+        // The fence carries its own body, which its Start parks as kinematic.
+        Fence("fence", 180, new Vector3(8, 8, 0.5f)).gameObject.AddComponent<Rigidbody>();
         Fence("tree", 230, new Vector3(2, 24, 2)).isTree = true;
 
         GameObject minimap = Root("MinimapManager");

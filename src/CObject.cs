@@ -108,7 +108,7 @@ public class CObject : MonoBehaviour
 		CObjectManager.registerObject(this);
 		setInitialValues();
 		//save on frames, only bodies of objects that have gravity need to be awake all the time. Other elements can wake themselves.
-		if(_body!=null)
+		if(_body!=null && !_body.useGravity)
 		{
 			// A body put to sleep here stays still until something wakes it.
 			_body.Sleep();

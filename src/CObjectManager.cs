@@ -273,7 +273,7 @@ public class CObjectManager : MonoBehaviour
 			} 
 		}
 
-		Camera cam = CameraFollow2D.self.thisCamera;
+		Camera cam = CameraFollow2D.self != null ? CameraFollow2D.self.thisCamera : null;
 		
 		if (cam && !disableEverything)
 		{

@@ -29,6 +29,7 @@ public class Collectable : MonoBehaviour {
 		{
 			// Returns the previous model to the pool first, so repeated calls never stack models.
 			PoolManager.unMake(subObject);
+			subObject = null;
 		}
 		if(!spawnZombie)
 		{

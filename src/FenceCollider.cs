@@ -245,6 +245,9 @@ public class FenceCollider : CObject {
 					_myColl.isTrigger = false;
 				}
 				if (_myBody != null) {
+					_myBody.isKinematic = false;
+				}
+				if (_myBody != null) {
 					_myBody.useGravity = true;
 				}
 				if (_myBody != null) {

@@ -171,7 +171,7 @@ public class MeshRadar : MonoBehaviour{
 		// leftovers.
 		for (int i = 0; i < texes.Count; ++i) {
 			if (texes [i] != null) {
-				Destroy (texes [i]);
+				Destroy (texes [i].gameObject);
 			}
 		}
 
@@ -375,11 +375,10 @@ public class MeshRadar : MonoBehaviour{
 
 
 
-							// bonkCycle jumps 0.24 s ahead once that long has passed, so timeThing
-							// counts up from about -0.24 to 0. The computed scale is therefore
-							// zero or negative.
+							// bonkCycle restarts every 0.24 s, so timeThing counts up from 0 to
+							// 0.24 and the blip grows from nothing in each cycle.
 							if (Time.time > bonkCycle + .24f) {
-								bonkCycle = Time.time + .24f;
+								bonkCycle = Time.time;
 							}
 
 							float timeThing = Time.time - bonkCycle;

@@ -91,7 +91,7 @@ public class PoolManager : MonoBehaviour {
 					{
 						if(pooledObjects[0][0] != null)
 						{
-							killGameObject(pooledObjects[0][0],false);
+							DestroyImmediate(pooledObjects[0][0]);
 						}
 						pooledObjects[0].RemoveAt(0);
 					}

@@ -72,6 +72,7 @@ public class WorldTests : GameTest
         Do("wait 3s");
         Assert.Contains("props shown: crate; hidden: barn coin tower sign fence tree", Do("screen"));
         Assert.Contains("props shown: barn coin tower sign fence (down) tree (down); hidden: crate", FlyAhead("30s"));
+        Assert.False(GameObject.Find("fence").GetComponent<Rigidbody>().isKinematic);
         Transform coin = GameObject.Find("coin").transform;
         Vector3 bob = coin.position;
         Do("wait 5");
