@@ -162,6 +162,11 @@ public static partial class Scene
         plane.wreckingBall.AddComponent<SphereCollider>().radius = 0.8f;
         plane.magnetObject = Make("magnetObject", go.transform);
         plane.magnetObject.AddComponent<Rigidbody>().isKinematic = true;
+        // The ends of the herc passengers' walk: inside the plane, and the foot of its ramp behind.
+        plane.finalTargetObject = Make("finalTargetObject", go.transform);
+        plane.finalTargetObject.transform.localPosition = new Vector3(0, 1, 0);
+        plane.firstTartetObject = Make("firstTartetObject", go.transform);
+        plane.firstTartetObject.transform.localPosition = new Vector3(0, 0, -8);
         Wire(plane);
     }
 

@@ -419,7 +419,7 @@ public class CameraFollow2D : MonoBase
 				self.transform.position = self.camPosTarget.transform.position;
 				if (Game_Missile.missileCameraTime > 0f)
 				{
-					self.transform.position += self.transform.right * 15f;
+					self.transform.position += self.camPosTarget.transform.right * 15f;
 				}
 			}
 			if (self.camLookTarget != null)

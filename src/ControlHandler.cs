@@ -596,9 +596,8 @@ public class ControlHandler : MonoBehaviour
 				}
 				else
 				{
-					// In reverse this clears throttleDown, although the special brake block above
-					// set it.
-					throttleDown = false;
+					// In reverse the special brake throttles, as the block above set it.
+					throttleDown = true;
 				}
 				throttleAmount = 1f;
 			}

@@ -52,9 +52,10 @@ public class FuelBar : MonoBehaviour {
 	}
 	
 	public void Update() {
-		// With no player bike there is no run, so the full fuel time is restored.
+		// With no player bike there is no run, so the full fuel time and the warnings are restored.
 		if (Motorcycle_Controller.playerCar == null) {
 			resetInterstitialTimer();
+			flashed0 = flashed1 = flashed2 = flashed3 = flashed4 = false;
 		}
 		
 		if (doInterstitialCalcs) {

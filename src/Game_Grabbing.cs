@@ -21,7 +21,7 @@ public class Game_Grabbing : MonoBase
 	public static int numDropped = 0;
 	/// <summary>
 	/// Countdown timers in fixed ticks: -1 means idle, a positive value counts down and the action
-	/// fires on the tick it reaches -1.
+	/// fires on the tick it reaches -1. Only the first object of cleanupList counts them down.
 	/// </summary>
 	private static int triggerTakeItMessage = -1;
 	private static int triggerLandSafely = -1;
@@ -179,7 +179,7 @@ public class Game_Grabbing : MonoBase
 				DeleteTestStuff.current.droppoint.gameObject.SetActive(false);
 				triggerLandSafely = 180;
 			}
-			isDropping = true;
+			isDropping = landingObject != null;
 			
 		}
 	}
@@ -188,7 +188,7 @@ public class Game_Grabbing : MonoBase
 	{
 		if(DeleteTestStuff.current == null || !DeleteTestStuff.current.isTransport || Motorcycle_Controller.self == null)
 			return;
-		if(triggerTakeItMessage > -1)
+		if(triggerTakeItMessage > -1 && cleanupList.IndexOf(this) == 0)
 		{
 			triggerTakeItMessage--;
 			if(triggerTakeItMessage == -1)
@@ -230,7 +230,7 @@ public class Game_Grabbing : MonoBase
 		}
 		// Waiting on Instructor.isBusy keeps the exit hint from firing while the drop message is
 		// still showing.
-		if(Instructor.isBusy == false && triggerLandSafely > -1)
+		if(Instructor.isBusy == false && triggerLandSafely > -1 && cleanupList.IndexOf(this) == 0)
 		{
 			triggerLandSafely--;
 			if(triggerLandSafely == -1)
@@ -251,7 +251,7 @@ public class Game_Grabbing : MonoBase
 					Persistent.Toast("现在安全着陆!");
 			}
 		}
-		if(Instructor.isBusy == false && triggerNextOne > -1)
+		if(Instructor.isBusy == false && triggerNextOne > -1 && cleanupList.IndexOf(this) == 0)
 		{
 			triggerNextOne--;
 			if(triggerNextOne == -1)

@@ -713,7 +713,7 @@ public class Game_Herc : MonoBase {
 					CameraFollow2D.self.camPosTarget = Motorcycle_Controller.self.camTargPosLeft.transform;
 				}
 				
-				// All passengers reappear at once at the plane's first target and walk out.
+				// All passengers reappear at once at the plane's final target and walk out.
 				foreach (Game_Herc h in cleanupList) {
 					h.myState = charState.exiting;
 					h.unparent();
@@ -821,7 +821,7 @@ public class Game_Herc : MonoBase {
 		shownBrake = false;
 		hiddenReBrake = false;
 		shownReThrottle = false;
-		didThisOnce = true;
+		didThisOnce = false;
 		shownPullup = false;
 		hiddenPullup = false;
 		shownCollect = false;
@@ -1021,13 +1021,14 @@ public class Game_Herc : MonoBase {
 	bool stuckToPlane = false;
 	
 	/// <summary>
-	/// Reappears at the plane's first target object, which is where exiting walkers finish.
+	/// Reappears at the plane's final target object, where boarding walkers finished, to walk out
+	/// to the first target object.
 	/// </summary>
 	void unparent() {
 		
 		gameObject.SetActive(true);
 
-		transform.position = Motorcycle_Controller.self.firstTartetObject.transform.position;
+		transform.position = Motorcycle_Controller.self.finalTargetObject.transform.position;
 		myState = charState.exiting;
 		stuckToPlane = false;
 		

@@ -68,10 +68,10 @@ public class Game_Nudge : MonoBehaviour {
 				}
 			}
 		}
-		if ( Game_Nudge.numNudged < Game_Nudge.maxNudges ) {
+		if ( Game_Nudge.numNudged == Game_Nudge.maxNudges - 1 ) {
 
-			// Runs only once per mission: points the pickup marker at the nearest unmoved object,
-			// or toasts if none is found.
+			// Runs only once per mission, when one object is left: points the pickup marker at
+			// the nearest unmoved object, or toasts if none is found.
 			if(Game_Nudge.doneFinalNudge == false ){
 				Game_Nudge.doneFinalNudge = true;
 				float closestCentralDistance = -1;

@@ -93,7 +93,7 @@ public class Missile : MonoBase{
 							thisBody.velocity = transform.forward*flightSpeed;
 						}
 						//add gravity force
-						thisBody.AddForce(Vector3.up, ForceMode.Acceleration);
+						thisBody.AddForce(Vector3.up * -1f, ForceMode.Acceleration);
 					}
 				}
 				
@@ -111,8 +111,11 @@ public class Missile : MonoBase{
 	
 	public void asplode(){
 		
-		// The explosion effect plays only when leaving the flying state, while the sound and
-		// removal happen on every call.
+		// A finished missile is not exploded again. The explosion effect plays only when leaving
+		// the flying state, while the sound and removal happen on the first call.
+		if(currentState == stateType.finished){
+			return;
+		}
 		if(currentState == stateType.flying){
 			currentState = stateType.exploding;
 			TargetLocator.explosionAt(gameObject);

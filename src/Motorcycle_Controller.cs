@@ -648,7 +648,7 @@ public class Motorcycle_Controller : MonoBase
 
         // The hook colliders become triggers, so they stop pushing things, while a transport
         // mission has nothing grabbed or a nudge mission has all targets nudged.
-        if ((DeleteTestStuff.current.isTransport && Game_Grabbing.currentGrabbable == null) || (DeleteTestStuff.current.isNudge && Game_Nudge.numNudged == Game_Nudge.maxNudges))
+        if (DeleteTestStuff.current != null && ((DeleteTestStuff.current.isTransport && Game_Grabbing.currentGrabbable == null) || (DeleteTestStuff.current.isNudge && Game_Nudge.numNudged == Game_Nudge.maxNudges)))
         {
             didHook = true;
         }
@@ -1464,7 +1464,7 @@ public class Motorcycle_Controller : MonoBase
         }
 
         // Middle fold parts shrink as the gear folds (90 gives 0) and hide under 10%. Scale is
-        // only written once it is within 0.05 of the target.
+        // only written when it differs from the target.
         float scaleSet = (90 - fold_actual) / 90;
         bool active = scaleSet > 0.1f;
 
@@ -1475,7 +1475,7 @@ public class Motorcycle_Controller : MonoBase
                 if (go.activeSelf != active)
                     go.SetActive(active);
 
-                if (Mathf.Abs(scaleSet - go.transform.localScale.x) < 0.05f)
+                if (go.transform.localScale.x != scaleSet)
                 {
                     go.transform.localScale = Vector3.one * scaleSet;
                 }

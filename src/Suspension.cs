@@ -321,6 +321,7 @@ public class Suspension: MonoBehaviour {
 				} else { 
 					if(fabSlip > 1.5f) {
 						skiddingOn = true;
+						skidStopCunt = -1;
 						skidz.time = 2.0f;
 					}
 				}
@@ -351,8 +352,8 @@ public class Suspension: MonoBehaviour {
 					}
 				}
 				// This final assignment decides enabled, overriding the values set in the two
-				// branches above.
-				skidz.enabled = skiddingOn || skidStopCunt > -1;
+				// branches above; a skid off the ground leaves the parked trail off.
+				skidz.enabled = (skiddingOn && !delocate) || skidStopCunt > -1;
 			}
 		}
 		if(vanityObject != null) {

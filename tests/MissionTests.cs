@@ -67,6 +67,10 @@ public class MissionTests : GameTest
     public void NudgeKnocksTheObjectsOver()
     {
         LoadLevel(4);
+        FlyTo(48);
+        // With one object left, the pickup marker points at it.
+        Assert.Equal(1, Game_Nudge.numNudged);
+        Assert.Equal(GameObject.Find("nudge1").transform.position, BoardingTriggers.pickupTrigger.transform.position);
         FlyTo(60);
         Assert.Equal(2, Game_Nudge.numNudged);
         Do("wait 1s");
@@ -110,7 +114,12 @@ public class MissionTests : GameTest
         Do("wait 4s");
         Assert.Equal(Game_Herc.gameState.flight, Game_Herc.gState);
         FlyTo(BoardingTriggers.exitTrigger.transform.position.z);
-        Land();
+        Do("release joystick");
+        Do("stick throttleStick 0 -1");
+        for (int i = 0; i < 1000 && Game_Herc.gState != Game_Herc.gameState.dropoff; i++) Host.Frames(1);
+        // They walk out from inside the plane to the foot of its ramp.
+        Do("wait 10");
+        Assert.All(Game_Herc.cleanupList, h => Assert.Equal(Game_Herc.charState.exiting, h.myState));
         Do("wait 3s");
         Assert.Equal("moo_levelpassed", Current());
     }
