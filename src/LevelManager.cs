@@ -99,13 +99,13 @@ public class LevelManager : MonoBehaviour {
 			}
 			return _numplays_cache;
 		}
-		// The assigned value is not used: the cache is dropped so the getter rereads PlayerPrefs,
-		// and the stored count goes up by one, e.g. a stored 3 becomes 4 whatever is assigned.
+		// The assigned value is not used: the stored count goes up by one, e.g. a stored 3 becomes 4
+		// whatever is assigned, and the cache is dropped so the getter rereads PlayerPrefs.
 		set
 		{
-			_numplays_cache = -1;
 			PlayerPrefs.SetInt("numPlays", numPlays + 1);
 			PlayerPrefs.Save();
+			_numplays_cache = -1;
 		}
 	}
 	

@@ -51,6 +51,10 @@ public class MooHud : MonoBehaviour
 		{
 			show( self.fuel_quad );
 		}
+		else
+		{
+			hide( self.fuel_quad );
+		}
 		hide( self.velo_quad );
 		hide( self.altimeter_quad );
 

@@ -23,6 +23,7 @@ public class MooNotifyTweenIn : MooNotify
     void getStartPos()
     {
         startPos = transform.localPosition;
+        gotStartPos = true;
 
     }
 
@@ -41,9 +42,9 @@ public class MooNotifyTweenIn : MooNotify
 
         if (xMode)
         {
-            // Jumps right first so the first frame is not at the final spot before the tween
+            // Jumps left first so the first frame is not at the final spot before the tween
             // starts.
-            transform.localPosition = transform.localPosition + Vector3.right * 10f;
+            transform.localPosition = transform.localPosition + Vector3.right * -10f;
 
             Tweenie z = Tweenie.makeTweenie();
 

@@ -41,11 +41,12 @@ public class TT : MonoBehaviour {
 	// scales the value to display units with one decimal place
 	public static string formatDistance(float inVal){
 		// The net scale is 0.4, so 25 gives 10, which formats as 10 and is padded to 10.0; zero
-		// formats as an empty string and returns .0.
+		// formats as an empty string and returns .0. The culture's decimal separator is used.
 		float newVal = inVal * 0.1f;
 		string str = string.Format("{0:##,###.#}", newVal * 4);
-		if(str.IndexOf(".") == -1){
-			str += ".0";
+		string decimalChar = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+		if(str.IndexOf(decimalChar) == -1){
+			str += decimalChar + "0";
 		}
 		return str;
 	}

@@ -230,7 +230,7 @@ public class Moo_VSelect : MooMenu {
 
 
 	public override void safeUpdate() {
-		if(Input.GetKeyDown(KeyCode.Return)){buttonPressed("play");}
+		if(Input.GetKeyDown(KeyCode.Return) && isPlaneAvailable){buttonPressed("play");}
 	}
 	
 	int fixedFrameCount = 0;

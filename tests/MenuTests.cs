@@ -126,11 +126,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AlternativeIntroPlayShowsTheLevelPassedScreen()
+    public void AlternativeIntroPlayAsksForTheControlsFirstThenOpensTheLevelSelect()
     {
         Do("open moo_nguitest");
-        Assert.Contains("> Android com.unity3d.player.UnityPlayer.currentActivity.GameOver", Do("tap play"));
-        Assert.Equal("moo_levelpassed", Current());
+        Do("tap play");
+        Assert.Equal("moo_tiltselect", Current());
+        Save("asked_for_controls_new", 1);
+        Do("open moo_nguitest");
+        Do("key enter");
+        Assert.Equal("moo_levelselectsimple", Current());
         Do("open moo_nguitest");
         Do("tap options");
         Assert.Equal("moo_tiltselect", Current());
@@ -146,6 +150,8 @@ public class MenuTests : GameTest
         Do("tap prev");
         Assert.Equal(5, AirportManager.selectedAirplaneId);
         Assert.Contains("想要解锁需要完成关卡 19", Do("screen"));
+        Do("key enter");
+        Assert.Equal("moo_vselect", Current());
         Do("tap next");
         Assert.Equal(0, AirportManager.selectedAirplaneId);
         Do("tap play");
@@ -238,6 +244,10 @@ public class MenuTests : GameTest
         Transform banner = MooManager.self.getMenu("moo_levelpassed").transform.Find("banner");
         Do("open moo_levelpassed");
         Assert.InRange(banner.localPosition.x, -10f, -0.01f);
+        // Popped up again mid-slide, it still slides in to its own place.
+        MooManager.show("moo_intro");
+        Host.Frames(1);
+        Do("open moo_levelpassed");
         Do("wait 1s");
         Assert.Equal(0f, banner.localPosition.x);
     }
@@ -245,6 +255,9 @@ public class MenuTests : GameTest
     [Fact]
     public void TextsFormatPricesDistancesAndLargeAmounts()
     {
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        Assert.Equal("10,4", TT.formatDistance(26));
+        Assert.Equal("10,0", TT.formatDistance(25));
         System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
         Assert.Equal("-1,234", TT.price(-1234));
         Assert.Equal("-123", TT.price(-123));
