@@ -47,15 +47,20 @@ public class FuelBar : MonoBehaviour {
 		}
 	}
 	
+	// Refills the timer and clears the flags, so the once-only warnings fire again in the next countdown.
 	public void resetInterstitialTimer() {
 		interstitialCountdownTimer = interstitialDefaultTime;
+		flashed0 = false;
+		flashed1 = false;
+		flashed2 = false;
+		flashed3 = false;
+		flashed4 = false;
 	}
 	
 	public void Update() {
 		// With no player bike there is no run, so the full fuel time and the warnings are restored.
 		if (Motorcycle_Controller.playerCar == null) {
 			resetInterstitialTimer();
-			flashed0 = flashed1 = flashed2 = flashed3 = flashed4 = false;
 		}
 		
 		if (doInterstitialCalcs) {
@@ -124,18 +129,12 @@ public class FuelBar : MonoBehaviour {
 			// The tint is the average of red and white, a pale red.
 			mySlider.foregroundWidget.color = showWhiteFlash == false ? Color.white : (Color.red + Color.white)/2f;
 			
-			// Clearing the flags lets the once-only warnings fire again in the next countdown.
 			if (interstitialCountdownTimer <= 0f && isAdvertReady) {
 				resetInterstitialTimer();
 				
 				LevelManager.ShowBrief(LevelManager.freeplayID, false);
 				
 				Motorcycle_Controller.playerCar.gameObject.SetActive(false);
-				flashed0 = false;
-				flashed1 = false;
-				flashed2 = false;
-				flashed3 = false;
-				flashed4 = false;
 			}
 		}
 	}
