@@ -229,8 +229,7 @@ public class LevelManager : MonoBehaviour {
 		if (currentLevelID != inLevel) 
 		{
 			string path = "lev_" + inLevel;
-			GameObject levelPiece = (GameObject)Instantiate(Resources.Load(path, typeof(GameObject)));
-			levelInstance = levelPiece;
+			levelInstance = (GameObject)Instantiate(Resources.Load(path, typeof(GameObject)));
 		}
 		
 		currentLevelID = inLevel;
@@ -271,9 +270,9 @@ public class LevelManager : MonoBehaviour {
 		// Landing and pickup trigger prefabs take the position and facing of the end and mid
 		// points found in the level; either one is skipped if the level has no such point.
 		if (AirportManager.currentEndPoint != null) {
-			GameObject trigPickup = (GameObject)Instantiate(Resources.Load("trig_landing", typeof(GameObject)));
-			trigPickup.transform.position = AirportManager.currentEndPoint.gameObject.transform.position;
-			trigPickup.transform.forward = AirportManager.currentEndPoint.gameObject.transform.forward;
+			GameObject trigLanding = (GameObject)Instantiate(Resources.Load("trig_landing", typeof(GameObject)));
+			trigLanding.transform.position = AirportManager.currentEndPoint.gameObject.transform.position;
+			trigLanding.transform.forward = AirportManager.currentEndPoint.gameObject.transform.forward;
 		}
 		
 		if (AirportManager.currentMidPoint != null) {
