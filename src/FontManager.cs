@@ -1,17 +1,17 @@
 /*
- * Awake stores the first instance in static fg, whose aaa holds the font.
+ * Awake stores the first instance in static self, whose aaa holds the font.
  */
 using UnityEngine;
 
 public class FontManager : MonoBehaviour {
-	public static FontManager fg = null;
+	public static FontManager self = null;
 
 	public Font aaa;
 
 	void Awake(){
-		// Later instances leave fg unchanged.
-		if(fg == null){
-			fg = this;
+		// Later instances leave self unchanged.
+		if(self == null){
+			self = this;
 		}
     }
     void Update(){}
