@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 public class MooClick : MonoBehaviour
 {
-	private Collider myTexture;
+	private Collider myCollider;
 	public bool runOnGui = false;
 	private bool initialised = false;
 	/// <summary>
@@ -45,9 +45,9 @@ public class MooClick : MonoBehaviour
 			}
 		}
 	}
-	public void initialise( Collider inTexture )
+	public void initialise( Collider inCollider )
 	{
-		myTexture = inTexture;
+		myCollider = inCollider;
 		initialised = true;
 	}
 	void Update()
@@ -66,7 +66,7 @@ public class MooClick : MonoBehaviour
 				if( t.phase != TouchPhase.Canceled && t.phase != TouchPhase.Ended )
 				{
 					Ray myRay = MooCam.cam.ScreenPointToRay( t.position );
-					if( Physics.Raycast( myRay, out hitInfo, castDist ) && hitInfo.collider == myTexture )
+					if( Physics.Raycast( myRay, out hitInfo, castDist ) && hitInfo.collider == myCollider )
 					{
 						LastTouch.lastTouch = 0;
 						calculateHitInfo( hitInfo );
@@ -103,7 +103,7 @@ public class MooClick : MonoBehaviour
 			if( Input.GetMouseButton( 0 ) )
 			{
 				Ray myRay = MooCam.cam.ScreenPointToRay( Input.mousePosition );
-				if( Physics.Raycast( myRay, out hitInfo, castDist ) && hitInfo.collider == myTexture )
+				if( Physics.Raycast( myRay, out hitInfo, castDist ) && hitInfo.collider == myCollider )
 				{
 					calculateHitInfo( hitInfo );
 					return true;
@@ -115,7 +115,7 @@ public class MooClick : MonoBehaviour
 
 	public bool clicked()
 	{
-		if( myTexture == null )
+		if( myCollider == null )
 		{
 			return false;
 		}
@@ -140,7 +140,7 @@ public class MooClick : MonoBehaviour
 			foreach( Touch t in Input.touches )
 			{
 				Ray myRay = MooCam.cam.ScreenPointToRay( t.position );
-				if( Physics.Raycast( myRay, out hitInfo, castDist ) && hitInfo.collider == myTexture )
+				if( Physics.Raycast( myRay, out hitInfo, castDist ) && hitInfo.collider == myCollider )
 				{
 					//has one or more touches on this button
 					hasCanceled = false;
@@ -177,7 +177,7 @@ public class MooClick : MonoBehaviour
 			Ray myRay = MooCam.cam.ScreenPointToRay( Input.mousePosition );
 			if( Physics.Raycast( myRay, out hitInfo, castDist ) )
 			{
-				if( hitInfo.collider == myTexture )
+				if( hitInfo.collider == myCollider )
 				{
 					if( Input.GetMouseButtonDown( 0 ) )
 					{
