@@ -28,9 +28,9 @@ public class MooLevelButton : MooButton
 
     public override void performClick()
     {
-        temporaryFunction();
+        selectLevel();
     }
-    void temporaryFunction()
+    void selectLevel()
     {
         SoundHandler.playClip(SoundHandler.self.clip_button, true, 1f);
         // From the in-game panel, an unlocked level is cached and the vehicle select opens instead
@@ -68,7 +68,7 @@ public class MooLevelButton : MooButton
             } else
             {
                 SoundHandler.playClip(SoundHandler.self.clip_crash_2, true, 1f);
-                MooManager.self.messageBoxOK("Locked!", "Play the previous level first!", HandleokFunctioninOKFunction);
+                MooManager.self.messageBoxOK("Locked!", "Play the previous level first!", returnToLevelSelect);
             }
         }
 
@@ -79,7 +79,7 @@ public class MooLevelButton : MooButton
         // Forced refresh so the label reflects state right after the click.
         updateValues(true);
     }
-    private void HandleokFunctioninOKFunction()
+    private void returnToLevelSelect()
     {
         Moo_LevelSelectSimple.show(false, false);
     }
