@@ -67,7 +67,7 @@ public class Moo_LevelSelectSimple : MooMenu {
 				inTweenie = Tweenie.makeTweenie().tween(
 					140f, 
 					0f,
-					HandleHandlecallBackMethod_callBack,
+					slideInCallback,
 					true,
 					4f,
 					"",
@@ -77,7 +77,7 @@ public class Moo_LevelSelectSimple : MooMenu {
 				inTweenie = Tweenie.makeTweenie().tween(
 					-140f, 
 					0f,
-					HandleHandlecallBackMethod_callBack,
+					slideInCallback,
 					true,
 					4f,
 					"",
@@ -107,7 +107,7 @@ public class Moo_LevelSelectSimple : MooMenu {
 		
 	}
 	
-	void HandleHandlecallBackMethod_callBack (float outParam) {
+	void slideInCallback (float outParam) {
 		midThing.transform.localPosition = new Vector3(outParam * 10f, midThing.transform.localPosition.y, midThing.transform.localPosition.z);
 
 	}
@@ -117,7 +117,7 @@ public class Moo_LevelSelectSimple : MooMenu {
 	/// slides in from the opposite side: -140 leads to a slide-in from the right. The out-tween is
 	/// then destroyed.
 	/// </summary>
-	void HandleHandlecallBackMethod_callBack2 (float outParam) {
+	void slideOutCallback (float outParam) {
 		midThing.transform.localPosition = new Vector3(outParam * 10f, midThing.transform.localPosition.y, midThing.transform.localPosition.z);
 		if(outParam == -140f){show(true, true);
 			if(outTweenie != null){DestroyImmediate(outTweenie.gameObject);}
@@ -179,7 +179,7 @@ public class Moo_LevelSelectSimple : MooMenu {
 			outTweenie = Tweenie.makeTweenie().tween(
 				0f,
 				-140f,
-				HandleHandlecallBackMethod_callBack2,
+				slideOutCallback,
 				true,
 				4f,
 				"",
@@ -209,7 +209,7 @@ public class Moo_LevelSelectSimple : MooMenu {
 			outTweenie = Tweenie.makeTweenie().tween(
 				0f,
 				140f,
-				HandleHandlecallBackMethod_callBack2,
+				slideOutCallback,
 				true,
 				4f,
 				"",
@@ -252,7 +252,7 @@ public class Moo_LevelSelectSimple : MooMenu {
 			LevelManager.ShowBrief(0,true);
 		} else {
 			PlayerPrefs.SetInt(doneTutorialString,1); PlayerPrefs.Save();
-			LevelManager.LoadLevel(40);
+			LevelManager.LoadLevel(LevelManager.freeplayID);
 		}
 		
 	}
@@ -263,7 +263,7 @@ public class Moo_LevelSelectSimple : MooMenu {
 	public static void attemptSandbox(bool returnToLevelSelect = true){
 		
 		if(PlayerPrefs.GetInt("levelMax",0) >= 5 || (Persistent.inEditor && Input.GetKey(KeyCode.LeftShift)) || (Persistent.inEditor && Input.GetKey(KeyCode.RightShift)) || Persistent.debug_enable_levels){
-			LevelManager.ShowBrief(40,false);
+			LevelManager.ShowBrief(LevelManager.freeplayID,false);
 			
 		} else {
 			
