@@ -93,16 +93,16 @@ public class Moo_WorldSelect : MooMenu {
 			if(Persistent.inEditor && Input.GetKey(KeyCode.LeftShift)){
 				buttonPressed("two");
 			} else {
-				MooManager.self.messageBoxOK("哦不!", "现在还没有解锁!", HandleHandleokFunctioninOKFunction);
+				MooManager.self.messageBoxOK("哦不!", "现在还没有解锁!", showAgain);
 			}
 		}
 		if(inString == "three"){
-			MooManager.self.messageBoxOK("即将更新!", "更多关卡制作中!", HandleHandleokFunctioninOKFunction);
+			MooManager.self.messageBoxOK("即将更新!", "更多关卡制作中!", showAgain);
 		}
 		
 	}
 	
-	void HandleHandleokFunctioninOKFunction(){
+	void showAgain(){
 		show();
 	}
 	
