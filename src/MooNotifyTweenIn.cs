@@ -46,21 +46,21 @@ public class MooNotifyTweenIn : MooNotify
             // starts.
             transform.localPosition = transform.localPosition + Vector3.right * -10f;
 
-            Tweenie z = Tweenie.makeTweenie();
+            Tweenie tweenie = Tweenie.makeTweenie();
 
-            z.tween((startPos.x - 10f) * 100, (startPos.x) * 100, callBack_callBackX, false, 4, string.Empty, true);
-            z.setInstant(true);
+            tweenie.tween((startPos.x - 10f) * 100, (startPos.x) * 100, callBackX, false, 4, string.Empty, true);
+            tweenie.setInstant(true);
         }
 
         if (yMode)
         {
             transform.localPosition = transform.localPosition + Vector3.up * 10f;
 
-            Tweenie z = Tweenie.makeTweenie();
+            Tweenie tweenie = Tweenie.makeTweenie();
 
             // Y starts 10 above and tweens down, while x starts 10 left of start.
-            z.tween((startPos.y + 10f) * 100, (startPos.y) * 100, callBack_callBackY, false, 4, string.Empty, true);
-            z.setInstant(true);
+            tweenie.tween((startPos.y + 10f) * 100, (startPos.y) * 100, callBackY, false, 4, string.Empty, true);
+            tweenie.setInstant(true);
         }
 
         if (!xMode && !yMode)
@@ -69,12 +69,12 @@ public class MooNotifyTweenIn : MooNotify
         }
     }
 
-    void callBack_callBackX(float outParam)
+    void callBackX(float outParam)
     {
         // Converts the hundredths tween value back to local units.
         transform.localPosition = new Vector3(outParam * 0.01f, transform.localPosition.y, transform.localPosition.z);
     }
-    void callBack_callBackY(float outParam)
+    void callBackY(float outParam)
     {
         transform.localPosition = new Vector3(transform.localPosition.x, outParam * 0.01f, transform.localPosition.z);
     }

@@ -140,10 +140,10 @@ public class MooSubText : MonoBehaviour {
             // With several child TextMeshes, the last one found becomes subMesh.
             foreach (Transform t in transform)
             {
-                TextMesh z = t.GetComponent<TextMesh>();
-                if (z != null)
+                TextMesh childMesh = t.GetComponent<TextMesh>();
+                if (childMesh != null)
                 {
-                    subMesh = z;
+                    subMesh = childMesh;
                 }
             }
         }

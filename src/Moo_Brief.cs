@@ -54,10 +54,10 @@ public class Moo_Brief : MooMenu
 
         stamp.transform.localScale = stampInitialScale * 4f;
 
-        Tweenie z = Tweenie.makeTweenie();
+        Tweenie tweenie = Tweenie.makeTweenie();
         // Tweens 400 to 100 in hundredths, scaling the stamp from 4x down to 1x.
-        z.tween(400, 100, stampCallback, false, 4, string.Empty, true);
-        z.setInstant(true);
+        tweenie.tween(400, 100, stampCallback, false, 4, string.Empty, true);
+        tweenie.setInstant(true);
         MooHud.hideEverything(true);
 
         if (!shownOneBrief)
