@@ -63,12 +63,12 @@ public class MooMenu : MonoBehaviour
 
     public void checkNotifyComponents()
     {
-        check2(transform);
+        findNotifyComponents(transform);
     }
     /// <summary>
     /// Looks one level deep only; grandchildren with MooNotify are not collected.
     /// </summary>
-    public void check2(Transform inTransform)
+    public void findNotifyComponents(Transform inTransform)
     {
         foreach (Transform t in inTransform)
         {
