@@ -32,7 +32,7 @@ public class Moo_NGUITest : MooMenu {
 	/// <summary>
 	/// The control-scheme prompt appears only until asked_for_controls_new is set above 0.
 	/// </summary>
-	void gogogo(){
+	void gogoPlay(){
 		if(PlayerPrefs.GetInt("asked_for_controls_new",0) > 0){
 			Moo_LevelSelectSimple.show();
 		} else {
@@ -69,7 +69,7 @@ public class Moo_NGUITest : MooMenu {
 		}
 		
 		if(inString == "play"){
-			gogogo();
+			gogoPlay();
 			
 		} 
 		if(inString == "shop"){
