@@ -13,7 +13,7 @@ public class FixRatio : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		originalRatio = ((float)(transform.localScale.y))/(float)(transform.localScale.x);
+		originalRatio = transform.localScale.y/transform.localScale.x;
 		originalY = transform.localScale.y;
 	}
 	

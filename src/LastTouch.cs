@@ -26,8 +26,7 @@ public class LastTouch : MonoBehaviour {
 			
 			for (int c = 0; c < Input.touches.Length; c++)
 			{
-				string oldBits = "" + s;
-				s = oldBits + c + ": " + Input.touches[c].fingerId + " " + Input.touches[c].position + " | " + Input.touches[c].deltaTime + " " + Input.touches[c].phase + "\n";
+				s = s + c + ": " + Input.touches[c].fingerId + " " + Input.touches[c].position + " | " + Input.touches[c].deltaTime + " " + Input.touches[c].phase + "\n";
 				
 			}
 			

@@ -45,9 +45,7 @@ public class MooCamPosHorz : MonoBehaviour
 				// Aspect factor against 4:3: 1920x1080 gives 1440/1080 ≈ 1.33, and a 4:3 screen
 				// gives 1.
 				float aspect = ( screenWidth * 3 ) / 4 / screenHeight;
-				float xPose = transform.localPosition.x / aspect;
-
-				horzVal = xPose;
+				horzVal = transform.localPosition.x / aspect;
 			}
 			if( !noScaling )
 			{
