@@ -114,19 +114,19 @@ public class Game_Missile : MonoBehaviour {
 		    // no target has exploded.
 		    if( shownFireHint == false && TargetLocator.numTargsExploded() == 0 )
 			{
-				bool closeToMid = DeleteTestStuff.current.isHerc;
+				bool isHerc = DeleteTestStuff.current.isHerc;
 				
 				// Range is 88 from the airport midpoint, or 80 from the exit for Herc missions
 				// without missiles.
 				bool closeEnough = (Motorcycle_Controller.self.transform.position - AirportManager.currentMidPoint.transform.position).magnitude < 88;
-				if( closeToMid && DeleteTestStuff.current.hercAlsoMissile == false){
+				if( isHerc && DeleteTestStuff.current.hercAlsoMissile == false){
 					closeEnough = (Motorcycle_Controller.self.transform.position - BoardingTriggers.exitTrigger.transform.position).magnitude < 80;
 				}
 			
 				// Edge trigger: fires only on the change from out of range to in range.
 				if( closeEnough && last_closeEnough == false )
 				{
-					if( closeToMid && DeleteTestStuff.current.hercAlsoMissile == false ){
+					if( isHerc && DeleteTestStuff.current.hercAlsoMissile == false ){
 						Game_Missile.didShowFireMessage = true;
 						if ( DeleteTestStuff.current.doShowTutorial ){
 							Motorcycle_Controller.self.transform.LookAt (BoardingTriggers.exitTrigger.transform );
@@ -279,11 +279,10 @@ public class Game_Missile : MonoBehaviour {
 						// name, taken off the radar and set smoking.
 						SnapTo snap = this.transform.parent.GetComponent<SnapTo>();
 						if( snap != null ){
-							string startArc = snap.bubbleNuts;
-							GameObject cando = GameObject.Find( startArc );
-							if( cando != null ){
-								MeshRadar.removeTarget( cando );
-								AIDriver ai = cando.GetComponent<AIDriver>();
+							GameObject linkedObject = GameObject.Find( snap.bubbleNuts );
+							if( linkedObject != null ){
+								MeshRadar.removeTarget( linkedObject );
+								AIDriver ai = linkedObject.GetComponent<AIDriver>();
 								if( ai != null ){
 									ai.setSmokeState( true );
 								}
