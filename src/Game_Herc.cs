@@ -23,38 +23,38 @@ public class Game_Herc : MonoBase {
 	// optional, only applies for the rescue level
 	public static int numHangersOn {
 		get {
-			int num = 0;
+			int count = 0;
 			if (DeleteTestStuff.current != null) {
 				if (DeleteTestStuff.current.isRescue) {
 					foreach (Game_Herc h in cleanupList) {
 						if (h != null) {
 							if (h.myState == Game_Herc.charState.gettingRope || h.myState == Game_Herc.charState.doingRope) { 
-								num++;
+								count++;
 							}
 						}
 					}
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 
 	// this also includes the ones on the ground running towards the plane
 	public static int numHangersOnOrWalkers {
 		get {
-			int num = 0;
+			int count = 0;
 			if (DeleteTestStuff.current != null) {
 				if (DeleteTestStuff.current.isRescue) {
 					foreach (Game_Herc h in cleanupList) {
 						if (h != null) {
 							if (h.myState == Game_Herc.charState.gettingRope || h.myState == Game_Herc.charState.doingRope || h.myState == Game_Herc.charState.running) { 
-								num++;
+								count++;
 							}
 						}
 					}
 				}
 			}
-			return num;
+			return count;
 		}
 	}
 	
@@ -92,15 +92,15 @@ public class Game_Herc : MonoBase {
 			for (int i = 0; i < maxPassengers; i++) {
 				GameObject chute = (GameObject)Instantiate(Resources.Load("parachuter", typeof(GameObject)));
 				chute.GetComponent<Parachuter>().timeoutTime = timeoutTime;
-				float offx = 40f;
+				float spread = 40f;
 				// offr is computed but the placement below does not use it. Each chute lands at a
 				// random offset of 0..40 in x and z and 0..-4 in y from the drop point, or from
 				// the plane if there is no drop point.
 				float offr = (float)i / (float)maxPassengers / Mathf.PI*2f;
-				float offx2 = Random.value * offx;
-				float offz = Random.value * offx;
+				float offx = Random.value * spread;
+				float offz = Random.value * spread;
 				float offy = Random.value * -4f;
-				chute.transform.position = new Vector3 (offx2, offy, offz);
+				chute.transform.position = new Vector3 (offx, offy, offz);
                 if (DeleteTestStuff.current.droppoint != null) {
                 	chute.transform.position += DeleteTestStuff.current.droppoint.transform.position;
 				}
@@ -334,8 +334,7 @@ public class Game_Herc : MonoBase {
 					BoardingTriggers.pickupTrigger.showBeacons();
 					if (DeleteTestStuff.current.doShowIntro || DeleteTestStuff.current.doShowTutorial) {
 
-						string displayText = DeleteTestStuff.current.instructionText;
-						Instructor.flashTimed (displayText, 160);
+						Instructor.flashTimed (DeleteTestStuff.current.instructionText, 160);
 
 						CameraFollow2D.updatePositions (DeleteTestStuff.current.cam_intro_looktarg.transform, 
 						                                DeleteTestStuff.current.cam_intro_targpos.transform, true, null);
@@ -403,9 +402,9 @@ public class Game_Herc : MonoBase {
 		if (gState == gameState.pinching) {
 
 			ControlHandler.resetJoysticks();
-			bool back = subPinch(BoardingTriggers.pickupTrigger.gameObject);
+			bool arrived = subPinch(BoardingTriggers.pickupTrigger.gameObject);
 		
-			if (back) {
+			if (arrived) {
 				finishSubPinch();
 				gState = gameState.pickup;
 				control_pinch_time = Time.time;
@@ -502,15 +501,15 @@ public class Game_Herc : MonoBase {
 		
 			if (delayOver) {
 
-				bool toggle = false;
+				bool skip = false;
 			
 				// && binds first: horizontal wiggle skips only past level 1, while strong vertical
 				// input skips on any level.
 				if (LevelManager.currentLevelID > 1 && ControlHandler.horzAmount > 0.45f || ControlHandler.vertAmount > 0.8f) {
-					toggle = true;
+					skip = true;
 				}
 			
-				if (toggle) {
+				if (skip) {
 				
 					// The skip boards everyone at once; stickToPlane's increments are overwritten
 					// by the assignment below.
@@ -622,9 +621,9 @@ public class Game_Herc : MonoBase {
 					
 					// Switches to missile mode once, within 80.5 units of the exit trigger; the
 					// flag keeps it from repeating.
-					bool dist = (Motorcycle_Controller.self.transform.position - BoardingTriggers.exitTrigger.transform.position).magnitude < 80.5f;
+					bool closeToExit = (Motorcycle_Controller.self.transform.position - BoardingTriggers.exitTrigger.transform.position).magnitude < 80.5f;
 					
-					if (dist) {
+					if (closeToExit) {
 						setMissileMode = true;
 						DeleteTestStuff.current.isMissile = true;
 					}			
@@ -663,9 +662,7 @@ public class Game_Herc : MonoBase {
 				attemptDrop();
 			}
 
-			float magnitude = Motorcycle_Controller.self.body.velocity.magnitude;
-
-			bool stationary = magnitude < 1f;
+			bool stationary = Motorcycle_Controller.self.body.velocity.magnitude < 1f;
 			
 			// Unpinching starts only when stopped inside the exit area.
 			if (BoardingTriggers.inExitArea && stationary) {
@@ -679,9 +676,9 @@ public class Game_Herc : MonoBase {
 		if (gState == gameState.unpinching) {
 
 			ControlHandler.resetJoysticks();
-			bool back = subPinch (BoardingTriggers.exitTrigger.gameObject);
+			bool arrived = subPinch (BoardingTriggers.exitTrigger.gameObject);
 
-			if (back) {
+			if (arrived) {
 				finishSubPinch();
 				Motorcycle_Controller.self.thisTransform.localEulerAngles = new Vector3 (0, Motorcycle_Controller.self.thisTransform.localEulerAngles.y, 0);
 				gState = gameState.dropoff;
@@ -764,9 +761,9 @@ public class Game_Herc : MonoBase {
 		
 			// Any input above the thresholds finishes the level early, even before all passengers
 			// are out.
-			bool toggle = LevelManager.currentLevelID >= 1 && (ControlHandler.horzAmount > 0.74f || ControlHandler.vertAmount > 0.8f);
+			bool skip = LevelManager.currentLevelID >= 1 && (ControlHandler.horzAmount > 0.74f || ControlHandler.vertAmount > 0.8f);
 			
-			if (numPassengersBoarded == maxPassengers || toggle) {
+			if (numPassengersBoarded == maxPassengers || skip) {
 				Debug.Log ("2222");
 				
 				finishSubPinch();
@@ -949,20 +946,20 @@ public class Game_Herc : MonoBase {
 		
 		// Each call closes 4% of the remaining rotation, so it approaches the target rotation
 		// without a fixed end time.
-		Quaternion bl = Quaternion.Lerp (fromRotationFixed, toRotationFixed, 0.04f);
+		Quaternion blendedRotation = Quaternion.Lerp (fromRotationFixed, toRotationFixed, 0.04f);
 
-		Motorcycle_Controller.self.thisBody.MoveRotation(bl);	
+		Motorcycle_Controller.self.thisBody.MoveRotation(blendedRotation);	
 
-		bool isForwards = false;
+		bool aligned = false;
 
 		if (forwards) {
 			// Alignment counts as done within 1 degree going forwards, or within 2 degrees of 180
 			// going backwards.
-			isForwards = Mathf.Abs(planeDifference) < 1f;
+			aligned = Mathf.Abs(planeDifference) < 1f;
 		}
 
 		if (!forwards) {
-			isForwards = Mathf.Abs(planeDifference) > 178f;
+			aligned = Mathf.Abs(planeDifference) > 178f;
 		}
 
 		Vector3 targetPos = inTrigger.transform.position;
@@ -985,7 +982,7 @@ public class Game_Herc : MonoBase {
 			Motorcycle_Controller.self.thisBody.MovePosition(Motorcycle_Controller.self.thisBody.position + normVec.normalized * CMP);
 		}
 		
-		return (isForwards && normVec.magnitude <= CMP);
+		return (aligned && normVec.magnitude <= CMP);
 
 	}
 	
@@ -1125,7 +1122,7 @@ public class Game_Herc : MonoBase {
 		
 		// Re-picks the target only every 8th frame, or at once when there is none. While the state
 		// is pinching, a fresh nearest point is forced on each of those frames.
-		if (fC % 8 == 0 || targetObject == null) {
+		if (frameCount % 8 == 0 || targetObject == null) {
 			
 			if (targetObject == null || firstTimeThrough) {
 				targetObject = getNearsetTargPoint(reverse);		
@@ -1154,7 +1151,7 @@ public class Game_Herc : MonoBase {
 
 	}
 	
-	int fC = 0;
+	int frameCount = 0;
 	bool doingWalking = false;
 	bool lastWalking = false;
 	float ropeHeightOffset = 0f;
@@ -1189,7 +1186,7 @@ public class Game_Herc : MonoBase {
 		
 		if (LevelManager.playing && Motorcycle_Controller.self != null) {
 			
-			fC++;
+			frameCount++;
 			
 			if (_myState == charState.idle) {
 				if (animDirty) {
