@@ -143,14 +143,14 @@ public class Game_Passenger : MonoBehaviour {
                 
                 parachute.GetComponent<Parachuter>().timeoutTime = timeoutTime;
                 
-                float npc_floor_y = 40;
+                float spread = 40;
 
                 // This value is not used; placement comes only from the random offsets below.
                 float angle = (float)i/(float)Game_Passenger.maxPassengers / Mathf.PI * 2f;
                 // Random offset of 0–40 on X and Z and 0 to -4 on Y, added to the drop point, or
                 // to the bike if there is no drop point.
-                float x =  Random.value * npc_floor_y;
-                float z =  Random.value * npc_floor_y;
+                float x =  Random.value * spread;
+                float z =  Random.value * spread;
                 float y = Random.value * -4.0f;
                 
                 parachute.transform.position = new Vector3(x, y, z);
