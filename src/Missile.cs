@@ -132,13 +132,12 @@ public class Missile : MonoBase{
 		MissileHandler.missileFinished(this);
 	}
 	
-	void OnTriggerEnter(Collider obj){
+	void OnTriggerEnter(Collider other){
 		
 		if(!dummy){
-			string   st = obj.tag;
 			
 			// Ignores the player and any collider whose name contains "missile".
-			if ((st != "Motorcycle")&&(obj.name.ToLowerInvariant().IndexOf("missile") == -1)) {
+			if ((other.tag != "Motorcycle")&&(other.name.ToLowerInvariant().IndexOf("missile") == -1)) {
 				
 				asplode();
 			}
