@@ -165,13 +165,13 @@ public class LoopScript : MonoBehaviour {
   /// Tweened values are in hundredths of scale, so an input of 150 sets localScale.x to 1.5.
   /// </summary>
   public void scaleCallbackX(float inVal) {
-    this.transform.transform.localScale = new Vector3 (inVal * .01f, 
+    this.transform.localScale = new Vector3 (inVal * .01f, 
           this.transform.localScale.y, 
           this.transform.localScale.z);
   }
   
   public void scaleCallbackY(float inVal) {
-    this.transform.transform.localScale = new Vector3 (this.transform.localScale.x, 
+    this.transform.localScale = new Vector3 (this.transform.localScale.x, 
           inVal * .01f, 
           this.transform.localScale.z);
   }
