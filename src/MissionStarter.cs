@@ -101,8 +101,7 @@ public class MissionStarter : MonoBase
 		{
 			for( int i = 0; i < inTransform.childCount; i++ )
 			{
-				Transform ct = inTransform.GetChild( i );
-				crawlChildTransforms( ct );
+				crawlChildTransforms( inTransform.GetChild( i ) );
 			}
 		}
 	}
