@@ -171,36 +171,36 @@ public class CameraFollow2D : MonoBase
 		if (camLookTarget != null && AirportManager.currentWindPoint != null)
 		{
 			windEmitter.transform.forward = AirportManager.currentWindPoint.transform.forward;
-			float num = Bezier.fixAngle(windEmitter.transform.eulerAngles.y - base.transform.eulerAngles.y);
+			float sizeGrow = Bezier.fixAngle(windEmitter.transform.eulerAngles.y - base.transform.eulerAngles.y);
 			// Size growth runs from about 6.98 with the wind blowing straight along the view to
 			// -0.44 when it points back at the camera. The emitter is set back along the wind by
 			// that value times 1.248.
-			num = (180f - Mathf.Abs(num)) * 0.041222f;
-			num -= 0.4444f;
-			m_particleAnimator.sizeGrow = num;
-			windEmitter.transform.position = camLookTarget.transform.position + windEmitter.transform.forward * num * 1.248f * -1f;
+			sizeGrow = (180f - Mathf.Abs(sizeGrow)) * 0.041222f;
+			sizeGrow -= 0.4444f;
+			m_particleAnimator.sizeGrow = sizeGrow;
+			windEmitter.transform.position = camLookTarget.transform.position + windEmitter.transform.forward * sizeGrow * 1.248f * -1f;
 			// Wind strength is the wind point's X scale, capped at 1, for a top particle speed of
 			// 8.4 times 2.4, which is 20.16.
-			float num2 = AirportManager.currentWindPoint.transform.localScale.x;
-			if (num2 > 1f)
+			float windStrength = AirportManager.currentWindPoint.transform.localScale.x;
+			if (windStrength > 1f)
 			{
-				num2 = 1f;
+				windStrength = 1f;
 			}
-			m_particleEmitter.worldVelocity = windEmitter.transform.forward * num2 * 8.4f * 2.4f;
+			m_particleEmitter.worldVelocity = windEmitter.transform.forward * windStrength * 8.4f * 2.4f;
 		}
 	}
 
 	public void oldUpdate()
 	{
-		if ((bool)camLookTarget && (bool)camPosTarget && LevelManager.playing)
+		if (camLookTarget && camPosTarget && LevelManager.playing)
 		{
-			float num = Time.deltaTime * 3.6f;
+			float followRate = Time.deltaTime * 3.6f;
 			targX = camPosTarget.transform.position.x;
 			targY = camPosTarget.transform.position.y;
 			targZ = camPosTarget.transform.position.z;
-			followX += (targX - followX) * num;
-			followY += (targY - followY) * num;
-			followZ += (targZ - followZ) * num;
+			followX += (targX - followX) * followRate;
+			followY += (targY - followY) * followRate;
+			followZ += (targZ - followZ) * followRate;
 			if (followY < -7f)
 			{
 				followY = -7f;
@@ -236,12 +236,12 @@ public class CameraFollow2D : MonoBase
 		}
 		if (mouseDown && lastMouseDown)
 		{
-			float num = Input.mousePosition.x - lastX;
+			float dragX = Input.mousePosition.x - lastX;
 			// Horizontal moves of 4 pixels or less are ignored. Larger ones turn the orbit by half
 			// a degree per pixel, opposite to the drag, and restart the 3.4 second auto reset.
-			if (Mathf.Abs(num) > 4f)
+			if (Mathf.Abs(dragX) > 4f)
 			{
-				orbitOffset += num * -0.5f;
+				orbitOffset += dragX * -0.5f;
 				orbitAutoResetCountdown = 3.4f;
 				drag_lifted_countdown = 4;
 			}
@@ -257,29 +257,27 @@ public class CameraFollow2D : MonoBase
 	{
 		if (!Instructor.isBusy)
 		{
-			Vector3 position = base.transform.position;
-			Vector3 position2 = camLookTarget.position;
-			Vector3 vector = position - position2;
+			Vector3 offset = base.transform.position - camLookTarget.position;
 			// Yaw faces the camera along the offset from the look target: Atan2 gives the world
 			// angle in the XZ plane, negated and shifted by 90 to match Unity's Y rotation. With
 			// the camera due south of the target (offset 0,0,-1), Atan2 is -90, giving 0, so the
 			// camera faces +Z.
-			float num = Mathf.Atan2(vector.z, vector.x) * 57.29578f * -1f - 90f;
-			float num2 = Mathf.Atan2(vector.y, vector.magnitude) * 180f / (float)Math.PI;
+			float yaw = Mathf.Atan2(offset.z, offset.x) * 57.29578f * -1f - 90f;
+			float pitch = Mathf.Atan2(offset.y, offset.magnitude) * 180f / (float)Math.PI;
 			// Wraps the new yaw to within 180 of the previous one so the blend turns the short way
 			// round. Yaw snaps to the new value right after, so only the wrap matters for it.
-			if (num - lerpYaw > 180f)
+			if (yaw - lerpYaw > 180f)
 			{
-				num -= 360f;
+				yaw -= 360f;
 			}
-			if (num - lerpYaw < -180f)
+			if (yaw - lerpYaw < -180f)
 			{
-				num += 360f;
+				yaw += 360f;
 			}
-			lerpYaw += (num - lerpYaw) * Time.deltaTime * 0.1248f;
+			lerpYaw += (yaw - lerpYaw) * Time.deltaTime * 0.1248f;
 			// Pitch eases toward its target at a rate of 2 per second instead of jumping.
-			lerpPitch += (num2 - lerpPitch) * Time.deltaTime * 2f;
-			lerpYaw = num;
+			lerpPitch += (pitch - lerpPitch) * Time.deltaTime * 2f;
+			lerpYaw = yaw;
 			base.transform.localEulerAngles = new Vector3(lerpPitch, lerpYaw, 0f);
 		}
 	}
@@ -309,52 +307,52 @@ public class CameraFollow2D : MonoBase
 					orbitAutoResetCountdown = 0f;
 				}
 			}
-			Vector3 vector = camPosTarget.transform.position;
+			Vector3 targetPos = camPosTarget.transform.position;
 			if (Game_Missile.missileCameraTime > 0f)
 			{
-				vector += camPosTarget.transform.right * 15f;
+				targetPos += camPosTarget.transform.right * 15f;
 			}
 			if (instant)
 			{
-				base.transform.position = vector;
+				base.transform.position = targetPos;
 				return;
 			}
-			float num = orbitOffset;
+			float orbit = orbitOffset;
 			// The instructor and any camera index other than 0 ignore the player's orbit.
 			if (Instructor.isBusy || ControlHandler.camIndex != 0)
 			{
-				num = 0f;
+				orbit = 0f;
 			}
 			// Places the camera behind the target by its Y rotation plus the orbit offset. With
 			// the target yaw at 0, the angle is -90, giving the offset (0, height,
 			// -chaseDistance).
-			float num2 = (0f - camPosTarget.transform.eulerAngles.y) - 90f + num;
-			float num3 = (float)Math.PI / 180f;
-			float num4 = 1f;
+			float angle = (0f - camPosTarget.transform.eulerAngles.y) - 90f + orbit;
+			float degToRad = (float)Math.PI / 180f;
+			float distanceScale = 1f;
 			chaseDistance = overrideChaseDistance();
-			Vector3 vector2 = new Vector3(Mathf.Cos(num2 * num3) * chaseDistance * num4, camChaseHeight + tunnelOffset, Mathf.Sin(num2 * num3) * chaseDistance * num4);
+			Vector3 offset = new Vector3(Mathf.Cos(angle * degToRad) * chaseDistance * distanceScale, camChaseHeight + tunnelOffset, Mathf.Sin(angle * degToRad) * chaseDistance * distanceScale);
 			// In the vehicle select view the camera sits on the position target itself.
 			if (Moo_VSelect.isShowing)
 			{
-				vector2 = Vector3.zero;
+				offset = Vector3.zero;
 			}
-			Vector3 vector3 = vector + vector2;
-			lastKnownTargPos = vector3;
+			Vector3 chaseSpot = targetPos + offset;
+			lastKnownTargPos = chaseSpot;
 			// Heavy return lifts the camera by heavyReturnHeight until it is within
 			// heavyReturnRaidus, as a squared flat distance, of the chase spot or the return
 			// point. It also ends when the chase spot has moved more than 2 units from the return
 			// point. It is only cleared once the lift has been applied at least once.
-			if ((bool)DeleteTestStuff.current && DeleteTestStuff.current.doingHeavyReturn && !Instructor.isBusy)
+			if (DeleteTestStuff.current && DeleteTestStuff.current.doingHeavyReturn && !Instructor.isBusy)
 			{
-				Vector3 vector4 = vector3 - base.transform.position;
-				vector4.y = 0f;
-				float num5 = vector4.sqrMagnitude;
-				Vector3 vector5 = heavyReturnPoint - base.transform.position;
-				vector5.y = 0f;
-				float sqrMagnitude = vector5.sqrMagnitude;
-				float magnitude = (vector3 - heavyReturnPoint).magnitude;
-				num5 = Mathf.Min(num5, sqrMagnitude);
-				if (num5 < DeleteTestStuff.current.heavyReturnRaidus || magnitude > 2f)
+				Vector3 toChaseSpot = chaseSpot - base.transform.position;
+				toChaseSpot.y = 0f;
+				float nearestSqrDistance = toChaseSpot.sqrMagnitude;
+				Vector3 toReturnPoint = heavyReturnPoint - base.transform.position;
+				toReturnPoint.y = 0f;
+				float returnSqrDistance = toReturnPoint.sqrMagnitude;
+				float driftFromReturnPoint = (chaseSpot - heavyReturnPoint).magnitude;
+				nearestSqrDistance = Mathf.Min(nearestSqrDistance, returnSqrDistance);
+				if (nearestSqrDistance < DeleteTestStuff.current.heavyReturnRaidus || driftFromReturnPoint > 2f)
 				{
 					if (DeleteTestStuff.current.backWithinHeavyReturnDistance)
 					{
@@ -363,13 +361,13 @@ public class CameraFollow2D : MonoBase
 				}
 				else
 				{
-					vector3 += Vector3.up * DeleteTestStuff.current.heavyReturnHeight;
+					chaseSpot += Vector3.up * DeleteTestStuff.current.heavyReturnHeight;
 					DeleteTestStuff.current.backWithinHeavyReturnDistance = true;
 				}
 			}
 			// Moves 3.5 times the remaining gap per second, so with frame steps the camera closes
 			// about 5.8% of the gap each frame at 60 fps.
-			base.transform.position += (vector3 - base.transform.position) * 3.5f * Time.deltaTime;
+			base.transform.position += (chaseSpot - base.transform.position) * 3.5f * Time.deltaTime;
 		}
 	}
 
@@ -453,7 +451,7 @@ public class CameraFollow2D : MonoBase
 
 	public static void enableRain(bool inVal = true)
 	{
-		if ((bool)self)
+		if (self)
 		{
 		}
 	}
