@@ -379,12 +379,12 @@ public class Suspension: MonoBehaviour {
 			susBar.transform.localEulerAngles += new Vector3(0,0, !flipDecorativeWheel ? totalRotation : -totalRotation);
 		}
 		if(suspensionShaft) {
-			float priorY = suspensionShaft.transform.localPosition.x;
+			float priorX = suspensionShaft.transform.localPosition.x;
 			// The shaft keeps its local x, drops by the smoothed travel and has its z reset to 0.
 			float ry = -cachedWheelPosition;
 			float priorZ = 0;
 
-			suspensionShaft.transform.localPosition = new Vector3(priorY, ry, priorZ);
+			suspensionShaft.transform.localPosition = new Vector3(priorX, ry, priorZ);
 
 			float priorPos = 0.8f;
 			float wPos = cachedWheelPosition;
