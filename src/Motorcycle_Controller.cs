@@ -1392,11 +1392,11 @@ public class Motorcycle_Controller : MonoBase
 
         // The door may open only when nearly still horizontally (speed under 1) and not pinching.
         // Gear drops below altitude 4.24 when horizontal speed is under about 4.5.
-        bool farStartMatch = vel.sqrMagnitude < 1f && !wasJerking;
-        bool allowFire = vel.sqrMagnitude < 20f;
+        bool stillForDoor = vel.sqrMagnitude < 1f && !wasJerking;
+        bool slowForGear = vel.sqrMagnitude < 20f;
 
 
-        if (altitude < 4.24f && allowFire)
+        if (altitude < 4.24f && slowForGear)
         {
             fold_targ = 0f;
             flap_targ = 90f;
@@ -1411,7 +1411,7 @@ public class Motorcycle_Controller : MonoBase
         foldingIn = true;
         foldingOut = false;
 
-        if (altitude < 1.24f && DeleteTestStuff.current.isHerc && farStartMatch)
+        if (altitude < 1.24f && DeleteTestStuff.current.isHerc && stillForDoor)
         {
             if ((DeleteTestStuff.current.openDoorOnPickup && BoardingTriggers.inPickupArea) || (DeleteTestStuff.current.openDoorOnDropoff && BoardingTriggers.inExitArea))
             {
