@@ -39,8 +39,8 @@ public class LevelScript : MonoBehaviour {
 	/// </summary>
 	static float normalisedRotation (float inRotation) {
 		float mRot = inRotation;
-		for(; mRot < (float)-180; mRot+=(float)360) { }
-		for(; mRot > (float)180; mRot-=(float)360) { }
+		for(; mRot < -180; mRot+=360) { }
+		for(; mRot > 180; mRot-=360) { }
 		return mRot;
 	}
 	
