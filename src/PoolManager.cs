@@ -133,7 +133,7 @@ public class PoolManager : MonoBehaviour {
 					for(int i =0;i <poolMax; i++)
 					{
 						GameObject inst;
-						pooledObjects[a].Add(inst = (GameObject)PoolManager.inst(PoolManager.pooledNames[a]));
+						pooledObjects[a].Add(inst = PoolManager.inst(PoolManager.pooledNames[a]));
 						inst.transform.parent = poolHolder.transform;
 						inst.name.Replace("_POOL","").Replace("(Clone)","").Replace("_REPOOL","");
 						
