@@ -41,45 +41,45 @@ namespace PrinoDex.Utilities {
                     ia[v] = (count - 1) - v;
             }
 
-            // yyy counts the vertices still in the outline, and xxx allows twice that many
-            // attempts; if no ear is found within them (for example on a self-crossing outline),
+            // remaining counts the vertices still in the outline, and attempts allows twice that
+            // many tries; if no ear is found within them (for example on a self-crossing outline),
             // the triangles found so far are returned.
-            int yyy = count;
-            int xxx = 2 * yyy;
-            int iPrev = 0;
+            int remaining = count;
+            int attempts = 2 * remaining;
+            int triangleCount = 0;
 
-            int v2 = yyy - 1;
-            while (yyy > 2) {
-                if ((xxx--) <= 0) {
+            int v2 = remaining - 1;
+            while (remaining > 2) {
+                if ((attempts--) <= 0) {
                     return list.ToArray();
                 }
 
                 int v;
                 // v, v2 and w are three consecutive remaining vertices, wrapping to the start, and
                 // each pass moves one step along.
-                if (yyy <= v2) v = 0;
+                if (remaining <= v2) v = 0;
                 else v = v2;
                 v2 = v + 1;
-                if (yyy <= v2) v2 = 0;
+                if (remaining <= v2) v2 = 0;
                 int w = v2 + 1;
-                if (yyy <= w) w = 0;
+                if (remaining <= w) w = 0;
 
-                if (Snip(v, v2, w, yyy, ia)) {
+                if (Snip(v, v2, w, remaining, ia)) {
                     int a = ia[v];
                     int b = ia[v2];
                     int c = ia[w];
                     list.Add(a);
                     list.Add(b);
                     list.Add(c);
-                    iPrev++;
+                    triangleCount++;
                     int s, t;
                     // Removes the clipped middle vertex by shifting the rest down, and the attempt
                     // budget is then reset for the smaller outline.
-                    for (s = v2, t = v2 + 1; t < yyy; s++, t++)
+                    for (s = v2, t = v2 + 1; t < remaining; s++, t++)
                         ia[s] = ia[t];
 
-                    yyy--;
-                    xxx = 2 * yyy;
+                    remaining--;
+                    attempts = 2 * remaining;
                 }
             }
 
@@ -105,12 +105,12 @@ namespace PrinoDex.Utilities {
         }
 
         private static bool OverlapsPoint(Vector3 _t1, Vector3 _t2, Vector3 _t3, Vector3 _p1) {
-            float divisor = _t3.x - _t2.x;
-            float d2 = _t3.y - _t2.y;
-            float d3 = _t1.x - _t3.x;
-            float d4 = _t1.y - _t3.y;
-            float d5 = _t2.x - _t1.x;
-            float d6 = _t2.y - _t1.y;
+            float edge23x = _t3.x - _t2.x;
+            float edge23y = _t3.y - _t2.y;
+            float edge31x = _t1.x - _t3.x;
+            float edge31y = _t1.y - _t3.y;
+            float edge12x = _t2.x - _t1.x;
+            float edge12y = _t2.y - _t1.y;
 
             float dist13x = _p1.x - _t1.x;
             float dist13y = _p1.y - _t1.y;
@@ -119,9 +119,9 @@ namespace PrinoDex.Utilities {
             float dist33x = _p1.x - _t3.x;
             float dist33y = _p1.y - _t3.y;
 
-            float a = divisor * dist23y - d2 * dist23x;
-            float b = d5 * dist13y - d6 * dist13x;
-            float c = d3 * dist33y - d4 * dist33x;
+            float a = edge23x * dist23y - edge23y * dist23x;
+            float b = edge12x * dist13y - edge12y * dist13x;
+            float c = edge31x * dist33y - edge31y * dist33x;
             // Each value is the cross product of an edge with the point, so all three being
             // non-negative means the point lies inside or on the border of a counterclockwise
             // triangle.
