@@ -205,20 +205,20 @@ public class MeshRadar : MonoBehaviour{
 		// collectable loop.
 		if(Game_Seaplane.gState == Game_Seaplane.gameState.flight) {
 			if(BoardingTriggers.exitTrigger != null) {
-				cVal(BoardingTriggers.exitTrigger.gameObject);
+				checkClosest(BoardingTriggers.exitTrigger.gameObject);
 			}
 		}
 
 
 		foreach (LoopScript loopS in LoopScript.activeLoops) {
 			if (loopS.collectable) {
-				cVal(loopS.gameObject);
+				checkClosest(loopS.gameObject);
 			}
 		}
 
 		if(Game_Seaplane.gState == Game_Seaplane.gameState.start2) {
 			if(BoardingTriggers.pickupTrigger != null) {
-				cVal(BoardingTriggers.pickupTrigger.gameObject);
+				checkClosest(BoardingTriggers.pickupTrigger.gameObject);
 			}
 		}
 	
@@ -231,7 +231,7 @@ public class MeshRadar : MonoBehaviour{
 	/// Keeps the running minimum; a null object leaves shortestObject and shortestDistance
 	/// unchanged.
 	/// </summary>
-	void cVal(GameObject go){
+	void checkClosest(GameObject go){
 		if (go != null) {
 			float dist = (go.gameObject.transform.position - Motorcycle_Controller.self.transform.position).magnitude;
 			if (dist < shortestDistance) {
@@ -256,15 +256,15 @@ public class MeshRadar : MonoBehaviour{
 			if(Time.frameCount % 10 == 0)
 				getClosest();
 
-			GameObject ttarget = shortestObject;
+			GameObject target = shortestObject;
 
 			// The needle is hidden by scaling it to zero, and the scale is only written when it
 			// actually changes.
-			if(ttarget != null){
+			if(target != null){
 				if (needleBit.transform.localScale.x != 1f) {
 					needleBit.transform.localScale = Vector3.one;
 				}
-				Vector3 targetPos = Motorcycle_Controller.self.body.transform.position - ttarget.transform.position;
+				Vector3 targetPos = Motorcycle_Controller.self.body.transform.position - target.transform.position;
 				float targetAng = Mathf.Atan2(targetPos.z, targetPos.x)*Mathf.Rad2Deg;
 
 
