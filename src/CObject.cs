@@ -228,7 +228,7 @@ public class CObject : MonoBehaviour
 		_previouslyEnabled = _currentlyEnabled;
 		// This holds the value from before the update. It is compared with the new value below to
 		// detect a change.
-		bool didStateChange = _currentlyEnabled;
+		bool wasEnabled = _currentlyEnabled;
 		if(isMovingObject)
 		{
 			// For moving objects, secondaryCheck must also pass. m_alwaysEnabled overrides both
@@ -247,7 +247,7 @@ public class CObject : MonoBehaviour
 		}
 		// The first call always runs stateChanged, even if the state is unchanged, so every object
 		// gets an initial SetActive and mover-list pass.
-		if(didStateChange!=_currentlyEnabled || firstMeshCall)
+		if(wasEnabled!=_currentlyEnabled || firstMeshCall)
 		{
 			firstMeshCall = false;
 			if(isMovingObject)
