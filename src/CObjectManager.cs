@@ -133,7 +133,7 @@ public class CObjectManager : MonoBehaviour
 	/// </summary>
 	public static void ResetTraffic()
 	{
-		List<CObject> objectsToRemove = new List<CObject>();
+		List<CObject> trafficToReset = new List<CObject>();
 
 		for (int i = 0; i < movingObjects.Count; ++i)
 		{
@@ -141,12 +141,12 @@ public class CObjectManager : MonoBehaviour
 			{
 				if (movingObjects[i][ii] != null && movingObjects[i][ii].isVehicleWihchChangesLanes)
 				{
-					objectsToRemove.Add(movingObjects[i][ii]);
+					trafficToReset.Add(movingObjects[i][ii]);
 				}
 			}
 		}
 
-		foreach (CObject traffic in objectsToRemove)
+		foreach (CObject traffic in trafficToReset)
 		{
 			traffic.ResetObject();
 		}
@@ -169,47 +169,47 @@ public class CObjectManager : MonoBehaviour
 			return;
 		}
 
-		List<CObject> list = movingObjects[inGrid];
+		List<CObject> movers = movingObjects[inGrid];
 
-		for (int i = 0; i < list.Count; ++i)
+		for (int i = 0; i < movers.Count; ++i)
 		{
-			if (list[i]==null)
+			if (movers[i]==null)
 			{
-				list.RemoveAt(i);
+				movers.RemoveAt(i);
 				// Steps back so the entry that slid into slot i is not skipped.
 				--i;
 				continue;
 			}
 			
-			bool res = list[i].showMesh(inVal);
+			bool res = movers[i].showMesh(inVal);
 
 			// A moving object whose hide call returns false during a real state change is put back
 			// to its reset state.
 			if (!inVal && !res && gridStateChanged)
 			{
-				list[i].ResetObject();
+				movers[i].ResetObject();
 			}
 
 			if (canTick && doTick && res)
 			{
-				list[i].Tick();
+				movers[i].Tick();
 			}
 		}
 		
 		if(gridStateChanged)
 		{		
-			List<CObject> list2 = gridObjects[inGrid];
+			List<CObject> statics = gridObjects[inGrid];
 			
-			for (int i = 0; i < list2.Count; ++i)
+			for (int i = 0; i < statics.Count; ++i)
 			{
-				if (list2[i]==null)
+				if (statics[i]==null)
 				{
-					list2.RemoveAt(i);
+					statics.RemoveAt(i);
 					--i;
 					continue;
 				}
 				
-				bool res = list2[i].showMesh(inVal, true);
+				bool res = statics[i].showMesh(inVal, true);
 			}
 		}
 
