@@ -43,14 +43,14 @@ public class ManageObject : MonoBehaviour
         {
             float d = DistanceFast(t.transform.position, player.position);
 
-            bool OrientationRenderVisible = (d < 600f);
+            bool inRange = (d < 600f);
             // SetActive is called only when the state changes, not on every frame.
-            if (t.gameObject.activeSelf != OrientationRenderVisible)
+            if (t.gameObject.activeSelf != inRange)
             {
-                t.gameObject.SetActive(OrientationRenderVisible);
+                t.gameObject.SetActive(inRange);
             }
 
-            if (OrientationRenderVisible == true)
+            if (inRange == true)
             {
                 objectActive++;
             }
@@ -63,13 +63,13 @@ public class ManageObject : MonoBehaviour
         {
             float d = DistanceFast(t.transform.position, player.position);
 
-            bool OrientationRenderVisible = (d < 200f);
-            if (t.gameObject.activeSelf != OrientationRenderVisible)
+            bool inRange = (d < 200f);
+            if (t.gameObject.activeSelf != inRange)
             {
-                t.gameObject.SetActive(OrientationRenderVisible);
+                t.gameObject.SetActive(inRange);
             }
 
-            if (OrientationRenderVisible == true)
+            if (inRange == true)
             {
                 objectMiniActive++;
             }
