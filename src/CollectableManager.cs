@@ -26,9 +26,9 @@ public class CollectableManager : MonoBehaviour
 	{
 		get
 		{
-			bool call = _doProcessChanges;
+			bool wasSet = _doProcessChanges;
 			_doProcessChanges = false;
-			return call;
+			return wasSet;
 		}
 	}
 
