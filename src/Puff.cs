@@ -67,11 +67,11 @@ public class Puff : Poolable
           _velo = 10f * m_Speed;
         }
 
-        float diff = (Mathf.Cos(_counter * Mathf.Deg2Rad) );
-        float n = diff * _initialDistance;
+        float easing = (Mathf.Cos(_counter * Mathf.Deg2Rad) );
+        float remaining = easing * _initialDistance;
         // cos falls from 1 to 0, so the scale eases from m_startScale to m_targetScale, which is 1
         // down to 0.98 with the defaults.
-        _outScale = m_targetScale - (n) ;
+        _outScale = m_targetScale - (remaining) ;
       }
       else
       {
