@@ -23,10 +23,10 @@ public class FlyCam : MonoBehaviour {
 			Vector3 targ = new Vector3(WaypointCam.waypoints[currentWaypoint].position.x,
 										WaypointCam.waypoints[currentWaypoint].position.y,
 										WaypointCam.waypoints[currentWaypoint].position.z);
-			Quaternion tempQ = Quaternion.LookRotation(targ - transform.position);
+			Quaternion targetRotation = Quaternion.LookRotation(targ - transform.position);
 			// A Slerp step of deltaTime times rotateSpeed turns the object gradually, so its path
 			// curves instead of snapping at each waypoint.
-			transform.rotation = Quaternion.Slerp(transform.rotation, tempQ, Time.deltaTime * rotateSpeed);
+			transform.rotation = Quaternion.Slerp(transform.rotation, targetRotation, Time.deltaTime * rotateSpeed);
 		
 			Vector3 forward = transform.TransformDirection(Vector3.forward);
 			transform.position += forward * moveSpeed * Time.deltaTime;
