@@ -219,7 +219,7 @@ public class CameraFollow2D : MonoBase
 		mouseDown = Input.GetMouseButton(0);
 		// A press only counts as a drag inside the band from 50% to 65% of screen height, measured
 		// from the bottom. Outside it the button reads as up.
-		if (Input.mousePosition.y < (float)Screen.height * 0.5f || Input.mousePosition.y > (float)Screen.height * 0.65f)
+		if (Input.mousePosition.y < Screen.height * 0.5f || Input.mousePosition.y > Screen.height * 0.65f)
 		{
 			mouseDown = false;
 		}

@@ -19,13 +19,13 @@ public static class CosSinFast
 		mCos = new float[lookupTableSize];
 		mSin = new float[lookupTableSize];
 		// Turns radians into table steps, about 163 steps per radian.
-		mconst = (float)lookupTableSize / twoPi;
+		mconst = lookupTableSize / twoPi;
 		float t = 0.0f;
 		for (int i = 0; i < lookupTableSize; i++)
 		{
 			mSin[i] = Mathf.Sin(t);
 			mCos[i] = Mathf.Cos(t);
-			t += twoPi / (float)lookupTableSize;
+			t += twoPi / lookupTableSize;
 		}
 	}
 	public static float Sine(float radians)

@@ -15,7 +15,7 @@ public class MeshAltimeter : MonoBehaviour {
   
   public static void setPos() {
     if (self != null) {
-      self.transform.position = MooCam.cam.ScreenToWorldPoint( new Vector3( (float)Screen.width * -1, Screen.height * .666f, .666f ) );
+      self.transform.position = MooCam.cam.ScreenToWorldPoint( new Vector3( Screen.width * -1, Screen.height * .666f, .666f ) );
     }
   }
 
