@@ -59,7 +59,7 @@ public class Game_Grabbing : MonoBase
 	{
 	}
 	
-	new public void Start()
+	public void Start()
 	{
 		// Guards against duplicate list entries if Start runs more than once.
 		if(cleanupList.IndexOf(this) == -1)
