@@ -119,11 +119,11 @@ public class CameraFollow2D : MonoBase
 
 	private void Start()
 	{
-		startPos = base.transform.position;
-		startAngle = base.transform.localEulerAngles;
+		startPos = transform.position;
+		startAngle = transform.localEulerAngles;
 		if (self != null)
 		{
-			Debug.LogError("Don't dupe CameraFollow2D - " + base.name);
+			Debug.LogError("Don't dupe CameraFollow2D - " + name);
 		}
 		self = this;
 	}
@@ -151,14 +151,14 @@ public class CameraFollow2D : MonoBase
 		}
 		if (camPosFixed != null && LevelManager.playing && !inCinematic && !Instructor.isBusy && camPosFixed.tag == "Motorcycle" && doFixedCam && camPosFixed != null && LevelManager.playing && camPosFixed.tag == "Motorcycle")
 		{
-			base.transform.position = camPosFixed.transform.position;
-			base.transform.rotation = camPosFixed.transform.rotation;
+			transform.position = camPosFixed.transform.position;
+			transform.rotation = camPosFixed.transform.rotation;
 		}
 		// Keeps the camera at or above 0.8 on world Y, after every other placement step, so chase,
 		// fixed and orbit views all obey it.
-		if (base.transform.position.y < 0.8f)
+		if (transform.position.y < 0.8f)
 		{
-			base.transform.position = new Vector3(base.transform.position.x, 0.8f, base.transform.position.z);
+			transform.position = new Vector3(transform.position.x, 0.8f, transform.position.z);
 		}
 		if (AirportManager.currentWindPoint != null)
 		{
@@ -171,7 +171,7 @@ public class CameraFollow2D : MonoBase
 		if (camLookTarget != null && AirportManager.currentWindPoint != null)
 		{
 			windEmitter.transform.forward = AirportManager.currentWindPoint.transform.forward;
-			float sizeGrow = Bezier.fixAngle(windEmitter.transform.eulerAngles.y - base.transform.eulerAngles.y);
+			float sizeGrow = Bezier.fixAngle(windEmitter.transform.eulerAngles.y - transform.eulerAngles.y);
 			// Size growth runs from about 6.98 with the wind blowing straight along the view to
 			// -0.44 when it points back at the camera. The emitter is set back along the wind by
 			// that value times 1.248.
@@ -209,8 +209,8 @@ public class CameraFollow2D : MonoBase
 			{
 				targY = -7f;
 			}
-			base.transform.position = new Vector3(followX, followY, followZ);
-			base.transform.transform.LookAt(camLookTarget);
+			transform.position = new Vector3(followX, followY, followZ);
+			transform.LookAt(camLookTarget);
 		}
 	}
 
@@ -257,7 +257,7 @@ public class CameraFollow2D : MonoBase
 	{
 		if (!Instructor.isBusy)
 		{
-			Vector3 offset = base.transform.position - camLookTarget.position;
+			Vector3 offset = transform.position - camLookTarget.position;
 			// Yaw faces the camera along the offset from the look target: Atan2 gives the world
 			// angle in the XZ plane, negated and shifted by 90 to match Unity's Y rotation. With
 			// the camera due south of the target (offset 0,0,-1), Atan2 is -90, giving 0, so the
@@ -278,7 +278,7 @@ public class CameraFollow2D : MonoBase
 			// Pitch eases toward its target at a rate of 2 per second instead of jumping.
 			lerpPitch += (pitch - lerpPitch) * Time.deltaTime * 2f;
 			lerpYaw = yaw;
-			base.transform.localEulerAngles = new Vector3(lerpPitch, lerpYaw, 0f);
+			transform.localEulerAngles = new Vector3(lerpPitch, lerpYaw, 0f);
 		}
 	}
 
@@ -314,7 +314,7 @@ public class CameraFollow2D : MonoBase
 			}
 			if (instant)
 			{
-				base.transform.position = targetPos;
+				transform.position = targetPos;
 				return;
 			}
 			float orbit = orbitOffset;
@@ -326,7 +326,7 @@ public class CameraFollow2D : MonoBase
 			// Places the camera behind the target by its Y rotation plus the orbit offset. With
 			// the target yaw at 0, the angle is -90, giving the offset (0, height,
 			// -chaseDistance).
-			float angle = (0f - camPosTarget.transform.eulerAngles.y) - 90f + orbit;
+			float angle = -camPosTarget.transform.eulerAngles.y - 90f + orbit;
 			float degToRad = (float)Math.PI / 180f;
 			float distanceScale = 1f;
 			chaseDistance = overrideChaseDistance();
@@ -344,10 +344,10 @@ public class CameraFollow2D : MonoBase
 			// point. It is only cleared once the lift has been applied at least once.
 			if (DeleteTestStuff.current && DeleteTestStuff.current.doingHeavyReturn && !Instructor.isBusy)
 			{
-				Vector3 toChaseSpot = chaseSpot - base.transform.position;
+				Vector3 toChaseSpot = chaseSpot - transform.position;
 				toChaseSpot.y = 0f;
 				float nearestSqrDistance = toChaseSpot.sqrMagnitude;
-				Vector3 toReturnPoint = heavyReturnPoint - base.transform.position;
+				Vector3 toReturnPoint = heavyReturnPoint - transform.position;
 				toReturnPoint.y = 0f;
 				float returnSqrDistance = toReturnPoint.sqrMagnitude;
 				float driftFromReturnPoint = (chaseSpot - heavyReturnPoint).magnitude;
@@ -367,7 +367,7 @@ public class CameraFollow2D : MonoBase
 			}
 			// Moves 3.5 times the remaining gap per second, so with frame steps the camera closes
 			// about 5.8% of the gap each frame at 60 fps.
-			base.transform.position += (chaseSpot - base.transform.position) * 3.5f * Time.deltaTime;
+			transform.position += (chaseSpot - transform.position) * 3.5f * Time.deltaTime;
 		}
 	}
 
